@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public class Helper : MonoBehaviour
+{
+    public void ShowHelp()
+    {
+        GameGlobalProperties.UpdateHelp();
+        GameGlobalProperties.PuzzleHelper.Show();
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+public class ResetPlayerPrefs : MonoBehaviour
+{
+    public void Reset()
+    {
+        PlayerPrefs.DeleteAll();
+    }
+}
