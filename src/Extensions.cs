@@ -21,4 +21,9 @@ public static class Extensions
             AddNode(self, node);
         }
     }
+
+    public static void SetSlotState(this Spine.Unity.SkeletonAnimator self, string slotName, bool state)
+    {
+        self.skeleton.SetAttachment(slotName, state ? slotName : null);
+    }
 }

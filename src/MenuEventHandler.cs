@@ -194,11 +194,11 @@ public class MenuEventHandler : MonoBehaviour
         GameGlobalProperties.PuzzleHelper.Invisible();
         GlobalProperties.GameController.HideSubTitle();
 
-        // When LoadGame returns false, play starts from room 1, state 1, and the settings button
+        // When LoadGame returns false, play starts in room 1 of episode 1, and the settings button
         // is shown at 0.7 scale; settingsButton is assigned in Start.
         if (GlobalProperties.GameController.LoadGame() == false)
         {
-            GlobalProperties.GameController.LoadRoom(roomId: 1, stateId: 1);
+            GlobalProperties.GameController.LoadRoom(1, 1);
             settingsButton.transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
         }
     }
