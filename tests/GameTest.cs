@@ -1,0 +1,150 @@
+using System;
+using System.Linq;
+using System.IO;
+using System.Reflection;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from an empty engine and the game's statics as a fresh start has them, and
+/// builds only the objects its job's scripts look up.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected static readonly string SavePath = GameGlobalProperties.Episode1_SaveGamePath;
+    bool madeSave;
+
+    protected GameTest()
+    {
+        StandIn.Reset();
+        GlobalProperties.EntryRoomPosition = null;
+        GlobalProperties.EntryOriginNode = GlobalProperties.EntryDestinationNode = GlobalProperties.EntryPathName = null;
+        GlobalProperties.CurrentRoomNumber = 0;
+        GlobalProperties.AllowPickup = false;
+        KeypadButton.accessGranted = SafeKeypadButton.accessGranted = false;
+        KeypadButton.canTap = SafeKeypadButton.canTap = true;
+        GameController.canBeSkipped = true;
+    }
+
+    public void Dispose()
+    {
+        if (madeSave) File.Delete(SavePath);
+    }
+
+    /// <summary>Writes a file at the episode's save path, removed again when the test ends.</summary>
+    protected void MakeSaveFile(byte[] content)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(SavePath));
+        Assert.False(File.Exists(SavePath), "a save file is already on this machine");
+        File.WriteAllBytes(SavePath, content);
+        madeSave = true;
+    }
+
+    /// <summary>The boot scene, woken and run for one frame, as the game starts.</summary>
+    protected static GameController BootGame()
+    {
+        global::Boot.Build();
+        StandIn.Frame();
+        return GlobalProperties.GameController;
+    }
+
+    protected static T Make<T>(string name, Vector3 position = default, params Type[] more) where T : Component
+    {
+        var go = new GameObject(name, more);
+        go.transform.position = position;
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>The player as a room scene holds it: tagged NavAgent, with its two detector boxes.</summary>
+    protected static NavAgent Agent(float x, float y = 0)
+    {
+        NavAgent agent = null;
+        StandIn.Build(() =>
+        {
+            var go = new GameObject("Player", typeof(Animator), typeof(MeshRenderer), typeof(SkeletonAnimator), typeof(Player)) { tag = "NavAgent" };
+            go.transform.position = new Vector3(x, y, 0);
+            agent = go.AddComponent<NavAgent>();
+            agent.navPathDetector = Child(go.transform, "NavPathDetector", new Vector2(0.2f, 2));
+            agent.collisionTrigger = Child(go.transform, "CollisionTrigger", new Vector2(0.2f, 2));
+        });
+        return agent;
+    }
+
+    protected static GameObject Child(Transform parent, string name, Vector2 box)
+    {
+        var go = new GameObject(name, typeof(BoxCollider2D));
+        go.transform.SetParent(parent);
+        go.transform.localPosition = Vector3.zero;
+        go.GetComponent<BoxCollider2D>().size = box;
+        return go;
+    }
+
+    /// <summary>A touch at a world point of the main camera.</summary>
+    protected static void TapWorld(float x, float y)
+    {
+        var c = Camera.main;
+        var unit = Screen.height / 2f / c.orthographicSize;
+        StandIn.Tap(Screen.width / 2f + (x - c.transform.position.x) * unit, Screen.height / 2f + (y - c.transform.position.y) * unit);
+    }
+
+    /// <summary>Sets a serialized field as the scene file would.</summary>
+    protected static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+
+    /// <summary>Loads a room scene, builds its objects as the scene holds them and runs their Start.</summary>
+    protected static void Enter(string scene, Action build)
+    {
+        SceneManager.LoadScene(scene);
+        StandIn.Frame();
+        StandIn.Build(build);
+        StandIn.Frame();
+    }
+
+    protected static T Item<T>(string name, string serial, Vector3 position = default) where T : Component
+    {
+        var item = Make<Item>(name, position, typeof(BoxCollider2D));
+        item.serial = serial;
+        item.inventorySprite = global::Boot.Blank(serial);
+        return item.gameObject.AddComponent<T>();
+    }
+
+    /// <summary>Room 5's acid machine: fuse box puzzle, gate, corpse, acid tube and the room script.</summary>
+    protected static E1_R5_RoomSetting Room5()
+    {
+        var puzzle = Make<E1_R5_FuseBoxPuzzle>("FuseBoxPuzzle");
+        GameObject Part(string name) => new GameObject(name, typeof(Animator));
+        (puzzle.fuseBoxPuzzle, puzzle.fuseBoxBackground, puzzle.fuseBoxDoor, puzzle.fuseBoxFrame, puzzle.backButton, puzzle.toolbox) =
+            (Part("FuseBox"), Part("FuseBoxBackground"), Part("FuseBoxDoor"), Part("FuseBoxFrame"), Part("BackButton"), Part("Toolbox"));
+        (puzzle.plierSelector, puzzle.screwDriverSelector, puzzle.acid) = (Part("PliersSelector"), Part("ScrewDriverSelector"), Part("Acid"));
+        puzzle.fuseBoxScale = new Vector3(1, 1, 1);
+        puzzle.doorScrews = new[] { "ScrewTL", "ScrewTR", "ScrewBR", "ScrewBL" }.Select(Part).ToArray();
+        puzzle.wires = new[] { "Blue1", "Yellow1", "Green1", "Green2", "Yellow2", "Blue2" }.Select(n => { Part(n + "_CUT"); return Part(n); }).ToArray();
+        var door = Make<E1_R5_FuseBoxDoor>("FuseBoxDoorInRoom");
+        (door.open, door.closed, puzzle.fuseBoxDoorInEnvironment) = (Part("FuseBoxOpen"), Part("FuseBoxClosed"), door.gameObject);
+
+        var tube = Make<E1_R5_AcidTube>("AcidTube");
+        (tube.puzzle, tube.liquid, tube.maximumSize) = (puzzle, Part("Liquid"), 2);
+        tube.liquid.transform.SetParent(tube.transform);
+        puzzle.tube = tube;
+        puzzle.gate = Make<E1_R5_Gate>("Gate");
+        (puzzle.gate.mask, puzzle.gate.OpenY) = (Part("GateMask"), -2);
+        puzzle.gate.mask.transform.localPosition = new Vector3(0, puzzle.gate.ClosedY, 0);
+        puzzle.corpseUseItem = Make<UseItem>("Corpse", new Vector3(6, 0, 0));
+        puzzle.corpseUseItem.gameObject.AddComponent<E1_R5_Corpse>();
+
+        var room = Make<E1_R5_RoomSetting>("Room5_Setting");
+        (room.puzzle, room.fuseBoxFrame, room.trapDoor, room.corpseUseItem) = (puzzle, puzzle.fuseBoxFrame, Part("TrapDoor"), puzzle.corpseUseItem);
+        (room.gate, room.gateBlock, room.acidTube) = (puzzle.gate, Part("GateBlock"), tube);
+        return room;
+    }
+
+    protected static RoomSetting Room(string name) => GlobalProperties.GameController.FindRoomSetting(name);
+
+    protected static bool State(string room, int id) => Room(room).States.Find(s => s.Id == id).IsChanged;
+
+    protected static string Subtitle() => GameObject.Find("SubtitleContainer")?.GetComponentInChildren<UnityEngine.UI.Text>()?.text;
+}
