@@ -472,7 +472,7 @@ public class GameController : MonoBehaviour
 
         if (currentCoroutine != null) StopCoroutine(currentCoroutine);
 
-        subtitleContainer.GetComponentInChildren<Text>().text = string.Empty;
+        subtitleContainer.GetComponentInChildren<Text>(true).text = string.Empty;
         subtitleContainer.SetActive(false);
     }
 
