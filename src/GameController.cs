@@ -204,8 +204,11 @@ public class GameController : MonoBehaviour
         {
             var pickState = s.States.Where(c => c.Id == 3).FirstOrDefault();
             GlobalProperties.AllowPickup = pickState.IsChanged;
-            GlobalProperties.InventoryButton.Show();
-            GlobalProperties.UsingSlot.Show();
+            if (pickState.IsChanged)
+            {
+                GlobalProperties.InventoryButton.Show();
+                GlobalProperties.UsingSlot.Show();
+            }
         }
     }
 
