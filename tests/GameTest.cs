@@ -112,6 +112,54 @@ public abstract class GameTest : IDisposable
         return item.gameObject.AddComponent<T>();
     }
 
+    /// <summary>Room 1: the player hanging in the playable cut-scene, the three items and the keypad door.</summary>
+    protected static Room1Setting Room1()
+    {
+        var agent = Agent(0, -1);
+        var player = agent.gameObject.AddComponent<E1_R0_Player>();
+        (player.player, player.knife) = (agent.gameObject, Item<Pickup>("Knife", "E1R1Knife").gameObject);
+        Item<Pickup>("Crowbar", "E1R1Crowbar");
+        Item<BackPack>("BackPack", "E1R1BackPack").gameObject.AddComponent<Pickup>();
+        var gameplay = Make<E1_R0_Gameplay>("PlayableCutScene");
+        (gameplay.player, gameplay.rope) = (agent.gameObject, new GameObject("Rope"));
+        var room = Make<Room1Setting>("Room1_Setting");
+        room.playableCutScene = gameplay.gameObject;
+        room.door = new GameObject("Door", typeof(BoxCollider2D), typeof(DoorInteraction), typeof(UseKeypad), typeof(UseCrowbarOnDoor), typeof(InteractionManager));
+        room.door.transform.position = new Vector3(0, -1, 0);
+        return room;
+    }
+
+    /// <summary>Room 3: the car with its hose and gas can, the toolbox, the van and the trap door.</summary>
+    protected static Room3_Setting Room3()
+    {
+        var car = Make<CarInteractionManager>("Car", new Vector3(2, 0, 0), typeof(BoxCollider2D));
+        foreach (var serial in new[] { "E1R6Hose", "E1R4GasCan" })
+        {
+            var use = car.gameObject.AddComponent<UseItem>();
+            (use.itemSerial, use.distance, use.IsEnabled, use.animationTag) = (serial, 0.5f, true, "Action");
+        }
+        (car.car_hose, car.car_hose_can) = (new GameObject("CarHose"), new GameObject("CarHoseCan"));
+        var room = Make<Room3_Setting>("Room3_Setting");
+        (room.car, room.car_hose, room.carInteractionManager) = (car.gameObject, car.car_hose, car);
+        (room.toolBox, room.vanAnimated, room.vanFinalPositionMarker) = (Item<Pickup>("ToolBox", "E1R3ToolBox").gameObject, new GameObject("Van", typeof(Animator)), new GameObject("VanFinal"));
+        room.vanStartPosition = new Vector3(-4, 0, 0);
+        room.vanFinalPositionMarker.transform.position = new Vector3(9, 0, 0);
+        room.trapDoorInteraction = Make<DoorInteraction>("TrapDoor");
+        return room;
+    }
+
+    /// <summary>Room 7: the laptop, the lights and the safe with the key card and the watch in it.</summary>
+    protected static E1_R7_RoomSetting Room7()
+    {
+        var safe = Make<Safe>("Safe", new Vector3(2, 0, 0), typeof(BoxCollider2D), typeof(UseItem));
+        (safe.GetComponent<UseItem>().IsEnabled, safe.GetComponent<UseItem>().animationTag, safe.GetComponent<UseItem>().distance) = (true, "Action", 0.5f);
+        (safe.safeOpen, safe.keyCard, safe.watch) = (new GameObject("SafeOpen"), Item<Pickup>("KeyCard", "E1R7KeyCard").gameObject, Item<Pickup>("Watch", "E1R7Watch").gameObject);
+        var room = Make<E1_R7_RoomSetting>("Room7_Setting");
+        (room.laptop, room.laptopUseItem, room.lights, room.safe) = (new GameObject("Laptop", typeof(Animator)), Make<UseItem>("LaptopUse"), new GameObject("Lights7"), safe.gameObject);
+        (room.keyCard, room.watch) = (safe.keyCard, safe.watch);
+        return room;
+    }
+
     /// <summary>Room 5's acid machine: fuse box puzzle, gate, corpse, acid tube and the room script.</summary>
     protected static E1_R5_RoomSetting Room5()
     {

@@ -100,33 +100,19 @@ public class SaveRoomTests : GameTest
     public void RoomOneStartsTheCutSceneFirstAndHidesPickedItemsOnReentry()
     {
         BootGame();
-        Item crowbar = null, knife = null;
-        GameObject cutScene = null;
-        void Build()
-        {
-            var agent = Agent(0, -1);
-            agent.gameObject.AddComponent<E1_R0_Player>().player = agent.gameObject;
-            crowbar = Item<Pickup>("Crowbar", "E1R1Crowbar").GetComponent<Item>();
-            knife = Item<Pickup>("Knife", "E1R1Knife").GetComponent<Item>();
-            Item<BackPack>("BackPack", "E1R1BackPack").gameObject.AddComponent<Pickup>();
-            var gameplay = Make<E1_R0_Gameplay>("PlayableCutScene");
-            (gameplay.player, gameplay.rope, cutScene) = (agent.gameObject, new GameObject("Rope"), gameplay.gameObject);
-            var room = Make<Room1Setting>("Room1_Setting");
-            (room.playableCutScene, room.door) = (gameplay.gameObject, new GameObject("Door", typeof(DoorInteraction), typeof(UseKeypad)));
-        }
-        Enter("E1_R1", Build);
-
+        Room1Setting room = null;
+        Enter("E1_R1", () => room = Room1());
         Assert.Equal(Enumerable.Range(1, 5), Room("R1").States.Select(s => s.Id));
         Assert.False(GlobalProperties.Agent.isEnabled);
         Assert.True(GlobalProperties.AudioManager.musics.First(m => m.name == "Music_Background").source.isPlaying);
-        Assert.Equal(One, knife.transform.localScale);
+        Assert.Equal(One, GameObject.Find("Knife").transform.localScale);
 
         Room("R1").States[1].IsChanged = Room("R1").States[3].IsChanged = true;
-        Enter("E1_R1", Build);
-        Assert.Equal(Vector3.zero, knife.transform.localScale);
-        Assert.Equal(One, crowbar.transform.localScale);
+        Enter("E1_R1", () => room = Room1());
+        Assert.Equal(Vector3.zero, GameObject.Find("Knife").transform.localScale);
+        Assert.Equal(One, GameObject.Find("Crowbar").transform.localScale);
         Assert.True(GlobalProperties.Agent.isEnabled);
-        Assert.False(cutScene.activeSelf);
+        Assert.False(room.playableCutScene.activeSelf);
     }
 
     [Fact]
@@ -151,34 +137,18 @@ public class SaveRoomTests : GameTest
     public void RoomThreeRestoresTheHoseToolboxAndVan()
     {
         BootGame();
-        GameObject hose = null, van = null, marker = null;
-        Item toolBox = null;
-        DoorInteraction trapDoor = null;
-        void Build()
-        {
-            var car = Make<CarInteractionManager>("Car");
-            car.gameObject.AddComponent<UseItem>().itemSerial = "E1R6Hose";
-            car.gameObject.AddComponent<UseItem>().itemSerial = "E1R4GasCan";
-            (car.car_hose, car.car_hose_can) = (hose = new GameObject("CarHose"), new GameObject("CarHoseCan"));
-            toolBox = Item<Pickup>("ToolBox", "E1R3ToolBox").GetComponent<Item>();
-            var room = Make<Room3_Setting>("Room3_Setting");
-            (room.car, room.car_hose, room.carInteractionManager, room.toolBox) = (car.gameObject, hose, car, toolBox.gameObject);
-            (room.vanAnimated, room.vanFinalPositionMarker) = (van = new GameObject("Van"), marker = new GameObject("VanFinal"));
-            room.vanStartPosition = new Vector3(-4, 0, 0);
-            marker.transform.position = new Vector3(9, 0, 0);
-            room.trapDoorInteraction = trapDoor = Make<DoorInteraction>("TrapDoor");
-        }
-        Enter("E1_R3", Build);
+        Room3_Setting room = null;
+        Enter("E1_R3", () => room = Room3());
         Assert.Equal(4, Room("R3").States.Count);
-        Assert.Equal(Vector3.zero, hose.transform.localScale);
-        Assert.Equal(-4, van.transform.position.x);
+        Assert.Equal(Vector3.zero, room.car_hose.transform.localScale);
+        Assert.Equal(-4, room.vanAnimated.transform.position.x);
 
         Room("R3").States.ForEach(s => s.IsChanged = true);
-        Enter("E1_R3", Build);
-        Assert.Equal(new Vector3(11.38035f, 11.38035f, 11.38035f), hose.transform.localScale);
-        Assert.Equal(Vector3.zero, toolBox.transform.localScale);
-        Assert.Equal(9, van.transform.position.x);
-        Assert.True(trapDoor.IsEnabled);
+        Enter("E1_R3", () => room = Room3());
+        Assert.Equal(new Vector3(11.38035f, 11.38035f, 11.38035f), room.car_hose.transform.localScale);
+        Assert.Equal(Vector3.zero, room.toolBox.transform.localScale);
+        Assert.Equal(9, room.vanAnimated.transform.position.x);
+        Assert.True(room.trapDoorInteraction.IsEnabled);
     }
 
     [Fact]
@@ -244,25 +214,19 @@ public class SaveRoomTests : GameTest
     public void RoomSevenShowsTheOpenSafeWithKeyCardAndWatch()
     {
         BootGame();
-        GameObject keyCard = null, watch = null, safeOpen = null;
-        void Build()
-        {
-            var safe = Make<Safe>("Safe", default, typeof(UseItem));
-            (safe.safeOpen, safe.keyCard, safe.watch) = (safeOpen = new GameObject("SafeOpen"), keyCard = Item<Pickup>("KeyCard", "E1R7KeyCard").gameObject, watch = Item<Pickup>("Watch", "E1R7Watch").gameObject);
-            var room = Make<E1_R7_RoomSetting>("Room7_Setting");
-            (room.laptop, room.laptopUseItem, room.lights, room.safe) = (new GameObject("Laptop", typeof(Animator)), Make<UseItem>("LaptopUse"), new GameObject("Lights7"), safe.gameObject);
-            (room.keyCard, room.watch) = (keyCard, watch);
-        }
-        Enter("E1_R7", Build);
+        E1_R7_RoomSetting room = null;
+        Enter("E1_R7", () => room = Room7());
+        var safe = room.safe.GetComponent<Safe>();
         Assert.Equal(4, Room("R7").States.Count);
-        Assert.Equal(Vector3.zero, safeOpen.transform.localScale);
-        Assert.Equal(Vector3.zero, keyCard.transform.localScale);
+        Assert.Equal(Vector3.zero, safe.safeOpen.transform.localScale);
+        Assert.Equal(Vector3.zero, room.keyCard.transform.localScale);
 
         Room("R7").States[0].IsChanged = true;
-        Enter("E1_R7", Build);
-        Assert.Equal(One, safeOpen.transform.localScale);
-        Assert.Equal(One, keyCard.transform.localScale);
-        Assert.Equal(One, watch.transform.localScale);
-        Assert.True(keyCard.GetComponent<Pickup>().isEnabled && watch.GetComponent<Pickup>().isEnabled);
+        Enter("E1_R7", () => room = Room7());
+        safe = room.safe.GetComponent<Safe>();
+        Assert.Equal(One, safe.safeOpen.transform.localScale);
+        Assert.Equal(One, room.keyCard.transform.localScale);
+        Assert.Equal(One, room.watch.transform.localScale);
+        Assert.True(room.keyCard.GetComponent<Pickup>().isEnabled && room.watch.GetComponent<Pickup>().isEnabled);
     }
 }
