@@ -90,7 +90,7 @@ public class CameraFade : MonoBehaviour
         fadePanel.SetPixel(0, 0, panelColor);
         fadePanel.Apply();
 
-        if (panelColor.a >= 1)
+        if (panelColor.a >= 1 && !fadedOut)
         {
             fadedIn = false;
             fadedOut = true;
@@ -107,7 +107,7 @@ public class CameraFade : MonoBehaviour
         panelColor.a -= threshold;
         fadePanel.SetPixel(0, 0, panelColor);
         fadePanel.Apply();
-        if (panelColor.a <= 0)
+        if (panelColor.a <= 0 && !fadedIn)
         {
             fadedIn = true;
             fadedOut = false;

@@ -79,7 +79,7 @@ public class ImageFade : MonoBehaviour
 
             image.color = color;
 
-            if (image.color.a >= 1)
+            if (image.color.a >= 1 && !fadedIn)
             {
                 fadedIn = true;
                 fadedOut = false;
@@ -103,7 +103,7 @@ public class ImageFade : MonoBehaviour
 
             image.color = color;
 
-            if (image.color.a <= 0)
+            if (image.color.a <= 0 && !fadedOut)
             {
                 fadedIn = false;
                 fadedOut = true;

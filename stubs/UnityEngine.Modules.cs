@@ -232,11 +232,25 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        bool playing;
+        bool playing, looping;
         double start, end, oneShotEnd = -1;
 
         public AudioClip clip { get; set; }
-        public bool loop { get; set; }
+
+        /// <summary>Turning the loop off lets the pass that is playing finish.</summary>
+        public bool loop
+        {
+            get => looping;
+            set
+            {
+                if (looping && !value && Engine.realTime > end && clip?.length > 0)
+                {
+                    end += Math.Ceiling((Engine.realTime - end) / clip.length) * clip.length;
+                }
+                looping = value;
+            }
+        }
+
         public float volume { get; set; } = 1;
         public float pitch { get; set; } = 1;
         public bool playOnAwake { get; set; } = true;
