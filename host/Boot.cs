@@ -65,6 +65,7 @@ public static class Boot
         var menuManager = Add(canvas, "MenuManager", typeof(MenuEventHandler_InGame), typeof(SetMenuItems), typeof(CameraFade));
         menuManager.GetComponent<MenuEventHandler_InGame>().menuContainer = Menus(menuManager.transform, "Menus", menuManager.GetComponent<SetMenuItems>());
         var timer = Add(canvas, "Timer", typeof(ReverseTimer), typeof(GlobalAcidMachineTimer));
+        timer.GetComponent<ReverseTimer>().secordsToTrigger = 1;
         timer.GetComponent<GlobalAcidMachineTimer>().timerText = Add<Text>(timer.transform, "TimerText");
         var instances = Add(gameController.transform, "Instances").transform;
         // TapEffect is the project's class that the first commit uses without placing it.

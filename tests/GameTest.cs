@@ -16,7 +16,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     protected static readonly string SavePath = GameGlobalProperties.Episode1_SaveGamePath;
-    bool madeSave;
+    readonly bool hadSave = File.Exists(SavePath);
 
     protected GameTest()
     {
@@ -30,18 +30,17 @@ public abstract class GameTest : IDisposable
         GameController.canBeSkipped = true;
     }
 
+    /// <summary>A save the test made at the episode's save path (directly or by an autosave) is removed.</summary>
     public void Dispose()
     {
-        if (madeSave) File.Delete(SavePath);
+        if (!hadSave && File.Exists(SavePath)) File.Delete(SavePath);
     }
 
-    /// <summary>Writes a file at the episode's save path, removed again when the test ends.</summary>
     protected void MakeSaveFile(byte[] content)
     {
+        Assert.False(hadSave, "a save file is already on this machine");
         Directory.CreateDirectory(Path.GetDirectoryName(SavePath));
-        Assert.False(File.Exists(SavePath), "a save file is already on this machine");
         File.WriteAllBytes(SavePath, content);
-        madeSave = true;
     }
 
     /// <summary>The boot scene, woken and run for one frame, as the game starts.</summary>
@@ -167,7 +166,7 @@ public abstract class GameTest : IDisposable
         GameObject Part(string name) => new GameObject(name, typeof(Animator));
         (puzzle.fuseBoxPuzzle, puzzle.fuseBoxBackground, puzzle.fuseBoxDoor, puzzle.fuseBoxFrame, puzzle.backButton, puzzle.toolbox) =
             (Part("FuseBox"), Part("FuseBoxBackground"), Part("FuseBoxDoor"), Part("FuseBoxFrame"), Part("BackButton"), Part("Toolbox"));
-        (puzzle.plierSelector, puzzle.screwDriverSelector, puzzle.acid) = (Part("PliersSelector"), Part("ScrewDriverSelector"), Part("Acid"));
+        (puzzle.plierSelector, puzzle.screwDriverSelector) = (Part("PliersSelector"), Part("ScrewDriverSelector"));
         puzzle.fuseBoxScale = new Vector3(1, 1, 1);
         puzzle.doorScrews = new[] { "ScrewTL", "ScrewTR", "ScrewBR", "ScrewBL" }.Select(Part).ToArray();
         puzzle.wires = new[] { "Blue1", "Yellow1", "Green1", "Green2", "Yellow2", "Blue2" }.Select(n => { Part(n + "_CUT"); return Part(n); }).ToArray();
@@ -175,13 +174,12 @@ public abstract class GameTest : IDisposable
         (door.open, door.closed, puzzle.fuseBoxDoorInEnvironment) = (Part("FuseBoxOpen"), Part("FuseBoxClosed"), door.gameObject);
 
         var tube = Make<E1_R5_AcidTube>("AcidTube");
-        (tube.puzzle, tube.liquid, tube.maximumSize) = (puzzle, Part("Liquid"), 2);
-        tube.liquid.transform.SetParent(tube.transform);
-        puzzle.tube = tube;
+        (tube.puzzle, tube.liquid, tube.maximumSize, puzzle.tube) = (puzzle, Part("Acid"), 2, tube);
+        (tube.liquid.transform.parent, puzzle.acid) = (tube.transform, tube.liquid);
         puzzle.gate = Make<E1_R5_Gate>("Gate");
-        (puzzle.gate.mask, puzzle.gate.OpenY) = (Part("GateMask"), -2);
+        (puzzle.gate.mask, puzzle.gate.OpenY) = (Part("GateMask"), 3.5f);
         puzzle.gate.mask.transform.localPosition = new Vector3(0, puzzle.gate.ClosedY, 0);
-        puzzle.corpseUseItem = Make<UseItem>("Corpse", new Vector3(6, 0, 0));
+        puzzle.corpseUseItem = Make<UseItem>("Corpse", new Vector3(6, 0, 0), typeof(BoxCollider2D));
         puzzle.corpseUseItem.gameObject.AddComponent<E1_R5_Corpse>();
 
         var room = Make<E1_R5_RoomSetting>("Room5_Setting");
