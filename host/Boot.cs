@@ -52,6 +52,7 @@ public static class Boot
     {
         var gameController = new GameObject("GameController");
         var canvas = Add(gameController.transform, "Canvas", typeof(GraphicRaycaster), typeof(EventSystem)).transform;
+        // The in-game menu button: E1_Intro_Director finds its InGameMenuHandler.
         var settingsButton = Add(canvas, "SettingsButtonContainer", typeof(InGameMenuHandler));
         settingsButton.GetComponent<InGameMenuHandler>().settingButton = settingsButton;
         var usingSlot = Add<ItemSlot>(canvas, "UsingSlot");
@@ -64,6 +65,7 @@ public static class Boot
         Keypad(canvas, "SafeKeypadContainer", typeof(SafeKeypadButton));
         var menuManager = Add(canvas, "MenuManager", typeof(MenuEventHandler_InGame), typeof(SetMenuItems), typeof(CameraFade));
         menuManager.GetComponent<MenuEventHandler_InGame>().menuContainer = Menus(menuManager.transform, "Menus", menuManager.GetComponent<SetMenuItems>());
+        // Under the GameController: StartCutScene and the fuse box find the timer among its children.
         var timer = Add(canvas, "Timer", typeof(ReverseTimer), typeof(GlobalAcidMachineTimer));
         timer.GetComponent<ReverseTimer>().secordsToTrigger = 1;
         timer.GetComponent<GlobalAcidMachineTimer>().timerText = Add<Text>(timer.transform, "TimerText");
@@ -85,6 +87,7 @@ public static class Boot
             return tile.gameObject;
         }).ToArray();
         inventory.usingSlot = usingSlot.gameObject;
+        // The window's backdrop, whose onClick is InventoryBackground.ClickEvent.
         inventory.inventoryBackground = Add(inventory.transform, "InventoryBackground", typeof(InventoryBackground));
         inventory.InventoryLeftSidePanel = Add(inventory.transform, "InventoryLeftSidePanel");
         inventory.InventoryRightSidePanel = Add(inventory.transform, "InventoryRightSidePanel");

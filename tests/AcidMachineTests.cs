@@ -147,7 +147,7 @@ public class AcidMachineTests : GameTest
         puzzle.corpseUseItem.animationTag = "Action";
         TapWorld(6, 0);
         StandIn.RunSeconds(0.3f);
-        Assert.True(GlobalProperties.GameController.isGameFinished);
+        Assert.True(GlobalProperties.GameController.isGameFinished && System.IO.File.Exists(SavePath));
         Assert.False(MusicPlaying("Music_Background"));
         Assert.Equal("E1_Ending", Scene);
     }

@@ -186,7 +186,11 @@ public class BootMenuTests : GameTest
         credits.creditsContainer = new GameObject("CreditsContainer");
         credits.creditsObject = new GameObject("CreditsObject", typeof(Animator));
         var animation = credits.creditsObject.AddComponent<Credits_Animation>();
-        animation.logo_EN = new GameObject("Logo_EN", typeof(Animator));
+        (animation.logo_EN, animation.logo_FA) = (new GameObject("Logo_EN", typeof(Animator)), new GameObject("Logo_FA", typeof(Animator)));
+        (animation.imageEn, animation.imageFa) = (new GameObject("Image_EN"), new GameObject("Image_FA"));
+        StandIn.Frame();
+        Assert.True(animation.imageEn.activeSelf && animation.logo_EN.activeSelf);
+        Assert.False(animation.imageFa.activeSelf || animation.logo_FA.activeSelf);
         menu.CreditEvent();
         Assert.True(animation.logo_EN.GetComponent<Animator>().GetBool("Reset"));
         Assert.Equal(new Vector3(1, 1, 1), credits.creditsContainer.transform.localScale);

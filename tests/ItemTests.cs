@@ -25,6 +25,7 @@ public class ItemTests : GameTest
         GlobalProperties.AllowPickup = true;
         TapWorld(2, 0);
         Assert.True(agent.animator.GetBool("Pickup") && GlobalProperties.GameController.isInputLocked);
+        Assert.Equal(0, agent.animator.GetFloat("Speed"));
         agent.animator.SetState("PickUp", "Pickup", true);
         StandIn.Frame();
         Assert.Equal("E1R1Knife", GlobalProperties.Inventory.items.Single().serial);

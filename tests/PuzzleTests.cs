@@ -120,6 +120,7 @@ public class PuzzleTests : GameTest
         });
         var done = 0;
         keys.OnAnimationComplete += () => done++;
+        (GlobalProperties.Agent.originNode, GlobalProperties.Agent.destinationNode) = (keys.node, keys.node);
         StandIn.RunSeconds(0.5f);
         TapAndWait(2.5f);
         Assert.Equal(Vector3.zero, GlobalProperties.Agent.transform.localScale);
@@ -131,6 +132,12 @@ public class PuzzleTests : GameTest
         Assert.Equal(4, GlobalProperties.Agent.transform.position.x);
         Assert.True(room.trapDoorInteraction.IsEnabled && State("R3", 4) && done > 0);
         Assert.False(GlobalProperties.GameController.isInputLocked);
+        Assert.True(System.IO.File.Exists(SavePath));
+
+        var player = GlobalProperties.Agent.GetComponent<Player>();
+        player.vanAnimated = room.vanAnimated;
+        player.OnReachCarDoor();
+        Assert.True(room.vanAnimated.GetComponent<Animator>().GetBool("Drive"));
     }
 
     [Fact]
