@@ -176,7 +176,11 @@ public class BootMenuTests : GameTest
         Assert.Equal(new Vector3(0.7f, 0.7f, 0.7f), help.localScale);
 
         GameGlobalProperties.HidePuzzleButton();
+        GlobalProperties.GameController.Language = "FA";
+        menu.gameObject.AddComponent<ShowMenus_InGame>();
+        StandIn.Run(2);
         menu.ShowMenu();
+        Assert.Equal(new Vector3(1, 1, 1), menu.menuContainer.transform.Find("MainMenu/MenuItems_FA").localScale);
         menu.ResumeEvent();
         Assert.Equal(Vector3.zero, help.localScale);
         Assert.Equal(Vector3.zero, menu.menuContainer.transform.Find("MainMenu").localScale);
@@ -189,10 +193,10 @@ public class BootMenuTests : GameTest
         (animation.logo_EN, animation.logo_FA) = (new GameObject("Logo_EN", typeof(Animator)), new GameObject("Logo_FA", typeof(Animator)));
         (animation.imageEn, animation.imageFa) = (new GameObject("Image_EN"), new GameObject("Image_FA"));
         StandIn.Frame();
-        Assert.True(animation.imageEn.activeSelf && animation.logo_EN.activeSelf);
-        Assert.False(animation.imageFa.activeSelf || animation.logo_FA.activeSelf);
+        Assert.True(animation.imageFa.activeSelf && animation.logo_FA.activeSelf);
+        Assert.False(animation.imageEn.activeSelf || animation.logo_EN.activeSelf);
         menu.CreditEvent();
-        Assert.True(animation.logo_EN.GetComponent<Animator>().GetBool("Reset"));
+        Assert.True(animation.logo_FA.GetComponent<Animator>().GetBool("Reset"));
         Assert.Equal(new Vector3(1, 1, 1), credits.creditsContainer.transform.localScale);
         credits.gameObject.AddComponent<End_Credits>().EndCredits();
         Assert.Equal(Vector3.zero, credits.creditsContainer.transform.localScale);

@@ -31,6 +31,7 @@ public class SaveRoomTests : GameTest
         var gameController = BootIn(folder);
         Destroy("SaveGameIcon");
         AgentOnNodes();
+        StandIn.Frame();
         gameController.SaveGame();
         Assert.False(File.Exists(file));
 
