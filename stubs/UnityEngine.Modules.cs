@@ -306,9 +306,8 @@ namespace UnityEngine
     {
         readonly Dictionary<int, float> floats = new Dictionary<int, float>();
 
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
 
-        public Shader shader { get; }
         public void SetFloat(int nameID, float value) => floats[nameID] = value;
         public float GetFloat(int nameID) => floats.TryGetValue(nameID, out var v) ? v : 0;
     }
