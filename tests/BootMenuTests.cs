@@ -91,13 +91,17 @@ public class BootMenuTests : GameTest
         Assert.False(dialog.activeSelf);
 
         var usingSlot = UseItemFromInventory("E1R1Knife");
-        Room("*").States[0].IsChanged = true;
+        Room("*").States[0].IsChanged = KeypadButton.accessGranted = true;
+        var led = GameObject.Find("SafeKeypadContainer").transform.Find("Keypad/LED").GetComponent<Text>();
+        led.text = "20";
         GlobalProperties.ReverseTimer.StartTimer();
         menu.ShowNewGameQuestion();
         menu.NewGameEvent();
         menu.NewGameEvent();
 
         Assert.False(File.Exists(SavePath) || dialog.activeSelf || GlobalProperties.ReverseTimer.isWorking || State("*", 1));
+        Assert.False(KeypadButton.accessGranted);
+        Assert.Equal("", led.text);
         Assert.Empty(GlobalProperties.Inventory.items);
         Assert.Null(usingSlot.item);
         StandIn.RunSeconds(0.8f);
