@@ -5,9 +5,6 @@ using Xunit;
 
 public class AcidMachineTests : GameTest
 {
-    static readonly Vector3 One = new Vector3(1, 1, 1);
-    static string Scene => SceneManager.GetActiveScene().name;
-    static bool MusicPlaying(string name) => GlobalProperties.AudioManager.musics.First(m => m.name == name).source.isPlaying;
 
     [Fact]
     public void TimerTicksEachSecondRaisesItsEventsAndItsTimeoutEndsTheGame()
@@ -148,7 +145,7 @@ public class AcidMachineTests : GameTest
         TapWorld(6, 0);
         StandIn.RunSeconds(0.3f);
         Assert.True(GlobalProperties.GameController.isGameFinished && System.IO.File.Exists(SavePath));
-        Assert.False(MusicPlaying("Music_Background"));
+        Assert.False(Playing("Music_Background"));
         Assert.Equal("E1_Ending", Scene);
     }
 
@@ -170,6 +167,6 @@ public class AcidMachineTests : GameTest
         Assert.Equal("Nooooooo!!!", Subtitle());
         StandIn.RunSeconds(4);
         Assert.Equal("E1_GameOver", Scene);
-        Assert.False(MusicPlaying("Music_Full"));
+        Assert.False(Playing("Music_Full"));
     }
 }

@@ -9,7 +9,6 @@ using Xunit;
 
 public class BootMenuTests : GameTest
 {
-    static string Scene => SceneManager.GetActiveScene().name;
 
     static MenuEventHandler Menu()
     {
@@ -17,13 +16,6 @@ public class BootMenuTests : GameTest
         SceneManager.LoadScene("E1_Menu");
         StandIn.Run(2);
         return GameObject.Find("Menu").GetComponent<MenuEventHandler>();
-    }
-
-    static ItemSlot UseItemFromInventory(string serial)
-    {
-        GlobalProperties.Inventory.AddItem(serial);
-        GlobalProperties.Inventory.tileImages[0].GetComponent<ItemSlot>().UseItem();
-        return GlobalProperties.UsingSlot;
     }
 
     [Fact]
@@ -67,7 +59,7 @@ public class BootMenuTests : GameTest
         var items = menu.menuContainer.transform.Find("MainMenu");
 
         Assert.All(menu.GetComponent<ShowMenus>().resumeButtons, b => Assert.False(b.activeSelf));
-        Assert.True(GlobalProperties.AudioManager.musics.First(m => m.name == "Music_MainMenu").source.isPlaying);
+        Assert.True(Playing("Music_MainMenu"));
         Assert.Equal(Vector3.zero, GlobalProperties.GameController.transform.Find("Canvas/SettingsButtonContainer").localScale);
         Assert.Equal(new Vector3(1, 1, 1), items.Find("MenuItems_EN").localScale);
 
@@ -90,7 +82,7 @@ public class BootMenuTests : GameTest
         menu.NewGameCancel();
         Assert.False(dialog.activeSelf);
 
-        var usingSlot = UseItemFromInventory("E1R1Knife");
+        var usingSlot = Hold("E1R1Knife");
         Room("*").States[0].IsChanged = KeypadButton.accessGranted = true;
         var led = GameObject.Find("SafeKeypadContainer").transform.Find("Keypad/LED").GetComponent<Text>();
         led.text = "20";
@@ -254,7 +246,7 @@ public class BootMenuTests : GameTest
         Assert.Equal("E1_Credits", Scene);
 
         gameController.Language = "FA";
-        var usingSlot = UseItemFromInventory("E1R1Knife");
+        var usingSlot = Hold("E1R1Knife");
         var gameOver = Make<E1_GameOver>("GameOver");
         gameOver.textObject = gameOver.gameObject.AddComponent<Text>();
         gameOver.persianText = "بچه";

@@ -77,7 +77,7 @@ public class DialogueTests : GameTest
             director.murderer = new GameObject("Murderer", typeof(Animator), typeof(E1_Intro_Murderer));
         });
         StandIn.Frame();
-        Assert.True(GlobalProperties.AudioManager.fx.First(s => s.name == "FX_Ambient").source.isPlaying);
+        Assert.True(Playing("FX_Ambient"));
         Assert.Equal(Vector3.zero, gameController.transform.Find("Canvas/MenuManager/Menus/MainMenu").localScale);
         Assert.Equal(Vector3.zero, GlobalProperties.InventoryButton.transform.localScale);
         StandIn.RunSeconds(1);

@@ -16,6 +16,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     protected static readonly string SavePath = GameGlobalProperties.Episode1_SaveGamePath;
+    protected static readonly Vector3 One = new Vector3(1, 1, 1);
     readonly bool hadSave = File.Exists(SavePath);
 
     protected GameTest()
@@ -187,6 +188,21 @@ public abstract class GameTest : IDisposable
         (room.gate, room.gateBlock, room.acidTube) = (puzzle.gate, Part("GateBlock"), tube);
         return room;
     }
+
+    /// <summary>Puts an item of the inventory in the using slot, as choosing its tile does.</summary>
+    protected static ItemSlot Hold(string serial)
+    {
+        GlobalProperties.Inventory.AddItem(serial);
+        GlobalProperties.Inventory.tileImages.First(t => t.GetComponent<ItemSlot>().item?.serial == serial).GetComponent<ItemSlot>().UseItem();
+        return GlobalProperties.UsingSlot;
+    }
+
+    protected static string Scene => SceneManager.GetActiveScene().name;
+
+    protected static AudioSource Source(string sound) =>
+        GlobalProperties.AudioManager.fx.Concat(GlobalProperties.AudioManager.musics).First(s => s.name == sound).source;
+
+    protected static bool Playing(string sound) => Source(sound).isPlaying;
 
     protected static RoomSetting Room(string name) => GlobalProperties.GameController.FindRoomSetting(name);
 

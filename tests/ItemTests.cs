@@ -6,8 +6,6 @@ using Xunit;
 
 public class ItemTests : GameTest
 {
-    static bool Playing(string sound) => GlobalProperties.AudioManager.fx.First(s => s.name == sound).source.isPlaying;
-
     [Fact]
     public void TappingAnItemPlaysThePickUpAndPutsItInTheInventory()
     {
@@ -133,8 +131,7 @@ public class ItemTests : GameTest
         StandIn.RunSeconds(0.5f);
         Assert.False(agent.animator.GetBool("UseCrowbar"));
 
-        GlobalProperties.Inventory.AddItem("E1R1Crowbar");
-        GlobalProperties.Inventory.tileImages[0].GetComponent<ItemSlot>().UseItem();
+        Hold("E1R1Crowbar");
         TapWorld(2, 0);
         agent.animator.SetState("Crowbar", "Crowbar");
         StandIn.Frame();
@@ -159,8 +156,7 @@ public class ItemTests : GameTest
         var stain = Make<BlackLightAction>("Stain", new Vector3(1, 0, 0), typeof(SpriteRenderer), typeof(UseItem));
         stain.agentDirection = GlobalProperties.Direction.Right;
         StandIn.Frame();
-        GlobalProperties.Inventory.AddItem("E1R8BlackLight");
-        GlobalProperties.Inventory.tileImages[0].GetComponent<ItemSlot>().UseItem();
+        Hold("E1R8BlackLight");
         StandIn.RunSeconds(1);
         Assert.Equal(0, stain.GetComponent<SpriteRenderer>().color.a);
 

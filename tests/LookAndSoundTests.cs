@@ -12,7 +12,6 @@ using Xunit;
 public class LookAndSoundTests : GameTest
 {
     static AudioClip Clip(string name, float seconds = 1) => AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false);
-    static AudioSource Source(string name) => GlobalProperties.AudioManager.fx.Concat(GlobalProperties.AudioManager.musics).First(s => s.name == name).source;
 
     /// <summary>What an animation event does: calls the named method of the script.</summary>
     static void AnimationEvent(object script, string method) =>

@@ -6,7 +6,6 @@ using Xunit;
 
 public class MovementTests : GameTest
 {
-    static string Scene => SceneManager.GetActiveScene().name;
 
     /// <summary>Nodes at x = 0, 2, 4, 6 on one path, with a tappable segment between each two.</summary>
     static NavNode[] Path()
@@ -128,7 +127,7 @@ public class MovementTests : GameTest
         StandIn.RunSeconds(0.7f);
         Assert.Equal("E1_R4", Scene);
         Assert.Equal(4, GlobalProperties.CurrentRoomNumber);
-        Assert.False(GlobalProperties.AudioManager.fx.First(s => s.name == "FX_PowerGenerator").source.isPlaying);
+        Assert.False(Playing("FX_PowerGenerator"));
 
         agent = Agent(9);
         var nodes = Path();

@@ -5,7 +5,6 @@ using Xunit;
 
 public class PuzzleTests : GameTest
 {
-    static readonly Vector3 One = new Vector3(1, 1, 1);
 
     static T Use<T>(string name, string serial, params System.Type[] more) where T : UseItem
     {
@@ -14,19 +13,11 @@ public class PuzzleTests : GameTest
         return use;
     }
 
-    static void Hold(string serial)
-    {
-        GlobalProperties.Inventory.AddItem(serial);
-        GlobalProperties.Inventory.tileImages.First(t => t.GetComponent<ItemSlot>().item?.serial == serial).GetComponent<ItemSlot>().UseItem();
-    }
-
     static void TapAndWait(float seconds = 0.3f)
     {
         TapWorld(2, 0);
         StandIn.RunSeconds(seconds);
     }
-
-    static bool Playing(string sound) => GlobalProperties.AudioManager.fx.First(s => s.name == sound).source.isPlaying;
 
     [Fact]
     public void KeycardDoorWantsTheKeyCardAndOpensWithIt()

@@ -7,8 +7,6 @@ using Xunit;
 
 public class SaveRoomTests : GameTest
 {
-    static string Scene => SceneManager.GetActiveScene().name;
-    static readonly Vector3 One = new Vector3(1, 1, 1);
 
     static GameController BootIn(string folder)
     {
@@ -105,7 +103,7 @@ public class SaveRoomTests : GameTest
         Enter("E1_R1", () => room = Room1());
         Assert.Equal(Enumerable.Range(1, 5), Room("R1").States.Select(s => s.Id));
         Assert.False(GlobalProperties.Agent.isEnabled);
-        Assert.True(GlobalProperties.AudioManager.musics.First(m => m.name == "Music_Background").source.isPlaying);
+        Assert.True(Playing("Music_Background"));
         Assert.Equal(One, GameObject.Find("Knife").transform.localScale);
 
         Room("R1").States[1].IsChanged = Room("R1").States[3].IsChanged = true;
@@ -185,7 +183,7 @@ public class SaveRoomTests : GameTest
         Assert.All(pickups, p => Assert.Equal(Vector3.zero, p.transform.localScale));
         Assert.Equal(One, lights4.transform.localScale);
         Assert.Equal(One, lights6.transform.localScale);
-        Assert.True(GlobalProperties.AudioManager.fx.First(s => s.name == "FX_PowerGenerator").source.isPlaying);
+        Assert.True(Playing("FX_PowerGenerator"));
         Assert.True(door.IsEnabled && pickups[3].isEnabled);
         Assert.False(door.GetComponent<E1_R6_LeftDoorControl>().IsEnabled);
         Assert.Equal("Interactable", pickups[3].tag);
