@@ -278,12 +278,12 @@ public class E1_R5_FuseBoxPuzzle : MonoBehaviour
         var scale = acid.transform.localScale;
         scale.y -= 0.05f;
 
-        acid.transform.localScale = scale;
-
         if (scale.y <= tube.minimumSize)
         {
             scale.y = tube.minimumSize;
         }
+
+        acid.transform.localScale = scale;
 
         if (scale.y <= 0)
         {

@@ -204,11 +204,8 @@ public class GameController : MonoBehaviour
         {
             var pickState = s.States.Where(c => c.Id == 3).FirstOrDefault();
             GlobalProperties.AllowPickup = pickState.IsChanged;
-            if (pickState.IsChanged)
-            {
-                GlobalProperties.InventoryButton.Show();
-                GlobalProperties.UsingSlot.Show();
-            }
+            GlobalProperties.InventoryButton.Show();
+            GlobalProperties.UsingSlot.Show();
         }
     }
 

@@ -50,7 +50,6 @@ public class Safe : MonoBehaviour
         try
         {
             useItem.IsDone -= UseItem_IsDone;
-            safeKeyPadButtons = GetComponentsInChildren<SafeKeypadButton>();
             foreach (var button in safeKeyPadButtons)
             {
                 button.AccessGranted -= Button_AccessGranted;

@@ -135,6 +135,7 @@ public class AcidMachineTests : GameTest
         Assert.Equal(Vector3.zero, GlobalProperties.ReverseTimer.transform.localScale);
         StandIn.RunSeconds(2.1f);
         Assert.True(State("R5", 6));
+        Assert.Equal(puzzle.tube.minimumSize, puzzle.acid.transform.localScale.y);
         Assert.Equal(Vector3.zero, GameObject.Find("GateBlock").transform.localScale);
         Assert.Equal("Hurry! We should see if this body is yours or not!", Subtitle());
 

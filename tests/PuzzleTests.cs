@@ -219,6 +219,7 @@ public class PuzzleTests : GameTest
     {
         var gameController = BootGame();
         E1_R7_RoomSetting room = null;
+        Enter("E1_R7", () => { Room7(); Agent(2.3f); });
         Enter("E1_R7", () => { room = Room7(); Agent(2.3f); });
         var keypad = gameController.transform.Find("Canvas/SafeKeypadContainer/Keypad");
         void Press(params int[] digits)
@@ -235,7 +236,12 @@ public class PuzzleTests : GameTest
         Press(2, 0, 5, 4);
         Assert.Equal("OPEN", keypad.Find("LED").GetComponent<Text>().text);
         Assert.False(State("R7", 1));
+        var log = new System.IO.StringWriter();
+        var stdout = System.Console.Out;
+        System.Console.SetOut(log);
         StandIn.RunSeconds(1.05f);
+        System.Console.SetOut(stdout);
+        Assert.Equal("Open Safe", log.ToString().Trim());
         Assert.True(State("R7", 1));
         Assert.Equal(One, room.safe.GetComponent<Safe>().safeOpen.transform.localScale);
         Assert.Equal(One, room.keyCard.transform.localScale);

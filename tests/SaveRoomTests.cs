@@ -80,19 +80,18 @@ public class SaveRoomTests : GameTest
     static void Destroy(string name) => UnityEngine.Object.Destroy(GameObject.Find(name));
 
     [Fact]
-    public void GlobalUiShowsOnceTheBackPackIsPickedUp()
+    public void GlobalUiShowsAndPickUpsFollowTheBackPack()
     {
         var gameController = BootGame();
         gameController.SaveRoomSetting(new RoomSetting { RoomName = "R1", States = { new RoomState { Id = 3 } } });
         gameController.SetGlobalUI();
         Assert.False(GlobalProperties.AllowPickup);
-        Assert.Equal(Vector3.zero, GlobalProperties.InventoryButton.transform.localScale);
+        Assert.Equal(new Vector3(1.200049f, 1.200049f, 1.200049f), GlobalProperties.InventoryButton.transform.localScale);
+        Assert.Equal(One, GlobalProperties.UsingSlot.transform.localScale);
 
         Room("R1").States[0].IsChanged = true;
         gameController.SetGlobalUI();
         Assert.True(GlobalProperties.AllowPickup);
-        Assert.Equal(new Vector3(1.200049f, 1.200049f, 1.200049f), GlobalProperties.InventoryButton.transform.localScale);
-        Assert.Equal(One, GlobalProperties.UsingSlot.transform.localScale);
     }
 
     [Fact]
