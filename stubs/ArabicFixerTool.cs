@@ -76,7 +76,7 @@ public static class ArabicFixerTool
             var cluster = new List<char>(clusters[i]);
             if (forms.ContainsKey(c))
             {
-                var joinsPrevious = i > 0 && JoinsForward(clusters[i - 1][0]);
+                var joinsPrevious = i > 0 && JoinsForward(clusters[i - 1][0]) && JoinsBackward(c);
                 var next = i + 1 < clusters.Count ? clusters[i + 1][0] : '\0';
                 if (c == Lam && lamAlef.TryGetValue(next, out var ligature))
                 {

@@ -38,6 +38,9 @@ namespace UnityEngine
         internal override Vector2 Size => size;
     }
 
+    /// <summary>Only marks an object whose colliders get contact messages; no bodies are simulated.</summary>
+    public class Rigidbody2D : Component { }
+
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
@@ -86,6 +89,8 @@ namespace UnityEngine
             return hits.OrderBy(h => h.distance).ToArray();
         }
 
+        static bool HasBody(Transform t) => t != null && (t.GetComponent<Rigidbody2D>() != null || HasBody(t.parent));
+
         static bool Overlap(Collider2D a, Collider2D b)
         {
             var (amin, amax) = a.Box;
@@ -117,7 +122,7 @@ namespace UnityEngine
                 for (var j = i + 1; j < colliders.Length; j++)
                 {
                     var (a, b) = (colliders[i], colliders[j]);
-                    if (a.gameObject == b.gameObject || !Overlap(a, b)) continue;
+                    if (a.gameObject == b.gameObject || !(HasBody(a.transform) || HasBody(b.transform)) || !Overlap(a, b)) continue;
                     now.Add((a, b));
                     Notify(a, b, contacts.Contains((a, b)) ? "Stay" : "Enter");
                 }

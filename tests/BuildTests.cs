@@ -11,6 +11,8 @@ public class BuildTests : GameTest
         // ب چ ه: initial, medial, final; س لا م: lam-alef ligature after a joining letter, then an isolated mim.
         Assert.Equal("\u0661\u0662 \uFEE1\uFEFC\uFEB3 UV \uFEEA\uFB7D\uFE91", ArabicFixer.Fix("بچه UV سلام 12"));
         Assert.Equal("12 \uFEE1\uFEFC\uFEB3 UV \uFEEA\uFB7D\uFE91", ArabicFixer.Fix("بچه UV سلام 12", false, false));
+        // ش ی ء: hamza has one form, so the ye before it ends its word.
+        Assert.Equal("\uFE80\uFBFD\uFEB7", ArabicFixer.Fix("شیء"));
     }
 
     [Fact]

@@ -65,7 +65,7 @@ public abstract class GameTest : IDisposable
         NavAgent agent = null;
         StandIn.Build(() =>
         {
-            var go = new GameObject("Player", typeof(Animator), typeof(MeshRenderer), typeof(SkeletonAnimator), typeof(Player)) { tag = "NavAgent" };
+            var go = new GameObject("Player", typeof(Animator), typeof(MeshRenderer), typeof(SkeletonAnimator), typeof(Player), typeof(Rigidbody2D)) { tag = "NavAgent" };
             go.transform.position = new Vector3(x, y, 0);
             agent = go.AddComponent<NavAgent>();
             agent.navPathDetector = Child(go.transform, "NavPathDetector", new Vector2(0.2f, 2));

@@ -145,6 +145,8 @@ public class MovementTests : GameTest
         var sensor = Make<NavLoadRoomSensor>("Sensor", new Vector3(4, 0, 0), typeof(BoxCollider2D));
         sensor.roomNumber = 6;
         sensor.GetComponent<BoxCollider2D>().isTrigger = true;
+        StandIn.Run(3);
+        Assert.Equal("E1_R4", Scene);
         agent.transform.position = new Vector3(4, 0, 0);
         StandIn.Run(3);
         Assert.Equal("E1_R6", Scene);
