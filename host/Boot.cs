@@ -1,8 +1,8 @@
 /*
  * The objects of the game's scenes that the engine would load from its scene files, which are not
- * here: the boot scene's persistent objects (Build) and the two scenes the boot reaches before the
- * player acts, E1_SplashScreen and E1_Menu (BuildScene). Names, tags and fields follow the look-ups
- * in src; art and sound are blank placeholders. The start and the tests share it.
+ * here: the boot scene's objects, its device check among them (Build), and the two scenes the boot
+ * reaches before the player acts, E1_SplashScreen and E1_Menu (BuildScene). Names, tags and fields
+ * follow the look-ups in src; art and sound are blank placeholders. The start and the tests share it.
  */
 using System;
 using System.Linq;
@@ -27,8 +27,12 @@ public static class Boot
 
     public static readonly string[] Items =
     {
-        "E1R1Crowbar", "E1R1Knife", "E1R1BackPack", "E1R3ToolBox", "E1R4GasCan", "E1R6Hose", "E1R7KeyCard", "E1R8BlackLight",
+        "E1R1Crowbar", "E1R1Knife", "E1R1BackPack", "E1R3ToolBox", "E1R4GasCan", "E1R6Hose", "E1R7KeyCard", "E1R7Watch",
+        "E1R8Password", "E1R8Adapter", "E1R8BlackLight", "E1R8CarKeys", "E1R9HandGun",
     };
+
+    /// <summary>The effects that the scripts stop by name loop, as the music does.</summary>
+    static readonly string[] LoopingEffects = { "FX_Ambient", "FX_Car", "FX_PouringGas", "FX_PowerGenerator" };
 
     public static Sprite Blank(string name)
     {
@@ -60,9 +64,9 @@ public static class Boot
         usingSlot.tag = "UsingSlot";
         usingSlot.usingSlot = usingSlot;
         Add<Image>(usingSlot.transform, "Image");
-        Add(canvas, "PuzzleHelpButton");
-        Keypad(canvas, "KeypadContainer", typeof(KeypadButton)).localScale = Vector3.zero;
-        Keypad(canvas, "SafeKeypadContainer", typeof(SafeKeypadButton));
+        Add(canvas, "PuzzleHelpButton", typeof(Helper));
+        Keypad(canvas, "KeypadContainer", typeof(E1_R1_KeypadContainer), typeof(KeypadButton)).localScale = Vector3.zero;
+        Keypad(canvas, "SafeKeypadContainer", typeof(E1_R7_KeypadContainer), typeof(SafeKeypadButton));
         var menuManager = Add(canvas, "MenuManager", typeof(MenuEventHandler_InGame), typeof(SetMenuItems), typeof(CameraFade));
         menuManager.GetComponent<MenuEventHandler_InGame>().menuContainer = Menus(menuManager.transform, "Menus", menuManager.GetComponent<SetMenuItems>());
         // Under the GameController: StartCutScene and the fuse box find the timer among its children.
@@ -122,7 +126,12 @@ public static class Boot
         audio.repository = audio.gameObject;
         audio.fxMixerGroup = new AudioMixerGroup(new AudioMixer { name = "FX" });
         audio.musicMixerGroup = new AudioMixerGroup(new AudioMixer { name = "Music" });
-        Sound Sound(string name) => new Sound { name = name, clip = AudioClip.Create(name, 44100, 1, 44100, false) };
+        Sound Sound(string name) => new Sound
+        {
+            name = name,
+            clip = AudioClip.Create(name, 44100, 1, 44100, false),
+            loop = name.StartsWith("Music_") || LoopingEffects.Contains(name),
+        };
         audio.fx = Sounds.Where(n => n.StartsWith("FX_")).Select(Sound).ToArray();
         audio.musics = Sounds.Where(n => n.StartsWith("Music_")).Select(Sound).ToArray();
 
@@ -135,19 +144,28 @@ public static class Boot
         new GameObject("EventSystem", typeof(EventSystem));
         var puzzleHelp = new GameObject("PuzzleHelp", typeof(PuzzleHelp), typeof(PuzzleHelpAnimator), typeof(Animator), typeof(SpriteRenderer));
         puzzleHelp.GetComponent<PuzzleHelp>().animator = puzzleHelp.GetComponent<Animator>();
-        var camera = new GameObject("Main Camera", typeof(Camera), typeof(PostProcessingBehaviour)) { tag = "MainCamera" };
-        camera.transform.position = new Vector3(0, 0, -10);
-        camera.GetComponent<PostProcessingBehaviour>().profile = ScriptableObject.CreateInstance<PostProcessingProfile>();
 
         foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
         {
             UnityEngine.Object.DontDestroyOnLoad(root);
         }
+        // The boot scene's own objects, which the next scene replaces.
+        MainCamera();
+        new GameObject("CheckIMEI", typeof(CheckIMEI));
     });
 
-    static Transform Keypad(Transform canvas, string name, Type button)
+    /// <summary>The camera that each scene holds, with the post-processing profile that the settings read.</summary>
+    public static Camera MainCamera()
     {
-        var container = Add(canvas, name).transform;
+        var camera = new GameObject("Main Camera", typeof(Camera), typeof(PostProcessingBehaviour)) { tag = "MainCamera" };
+        camera.transform.position = new Vector3(0, 0, -10);
+        camera.GetComponent<PostProcessingBehaviour>().profile = ScriptableObject.CreateInstance<PostProcessingProfile>();
+        return camera.GetComponent<Camera>();
+    }
+
+    static Transform Keypad(Transform canvas, string name, Type containerScript, Type button)
+    {
+        var container = Add(canvas, name, containerScript).transform;
         var keypad = Add(container, "Keypad").transform;
         Add(keypad, "ERR").SetActive(false);
         Add(keypad, "OPEN").SetActive(false);
@@ -190,6 +208,7 @@ public static class Boot
     /// <summary>Builds the objects of the two scenes the boot reaches; other scenes load empty.</summary>
     public static void BuildScene(Scene scene, LoadSceneMode mode)
     {
+        if (scene.name == "E1_SplashScreen" || scene.name == "E1_Menu") MainCamera();
         if (scene.name == "E1_SplashScreen")
         {
             var splash = new GameObject("SplashScreen", typeof(SplashScreenHandler), typeof(SwitchToGameplay), typeof(CameraFade));

@@ -1,6 +1,7 @@
 /*
  * The start: a console program that does the engine's part for the game on the engine stand-in.
- * It builds the boot scene (Boot), runs the frame loop and reads the player's actions from
+ * It builds the boot scene (Boot), runs its first frame, in which the device check quits on a device
+ * that is not listed, then runs the frame loop and reads the player's actions from
  * standard input, one a line, until the input ends or the game quits:
  *   click <object path> <Component>.<Method> [<object path>]   what a UI button's onClick does
  *   tap <x> <y>                                                a touch at that screen point
@@ -27,6 +28,7 @@ static class Program
             Boot.BuildScene(scene, mode);
         };
         Boot.Build();
+        Frames(1);
 
         string line;
         while (!StandIn.QuitRequested && (line = Console.ReadLine()) != null)
@@ -58,8 +60,8 @@ static class Program
             {
                 Console.WriteLine($"cannot do \"{line}\": {e.Message}");
             }
-            if (StandIn.QuitRequested) Console.WriteLine("Application.Quit");
         }
+        if (StandIn.QuitRequested) Console.WriteLine("Application.Quit");
     }
 
     static void Frames(int count)

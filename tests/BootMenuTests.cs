@@ -59,6 +59,7 @@ public class BootMenuTests : GameTest
         var items = menu.menuContainer.transform.Find("MainMenu");
 
         Assert.All(menu.GetComponent<ShowMenus>().resumeButtons, b => Assert.False(b.activeSelf));
+        StandIn.RunSeconds(2);
         Assert.True(Playing("Music_MainMenu"));
         Assert.Equal(Vector3.zero, GlobalProperties.GameController.transform.Find("Canvas/SettingsButtonContainer").localScale);
         Assert.Equal(new Vector3(1, 1, 1), items.Find("MenuItems_EN").localScale);
@@ -141,8 +142,7 @@ public class BootMenuTests : GameTest
         Assert.Equal(80, settings.sfx_en.value);
         Assert.Equal(80, PlayerPrefs.GetFloat("settings_SFX"));
 
-        SceneManager.LoadScene("E1_R1");
-        StandIn.Frame();
+        Enter("E1_R1", () => { });
         GameGlobalProperties.DisablePPE();
         StandIn.Frame();
         Assert.False(Camera.main.GetComponent<PostProcessingBehaviour>().enabled);

@@ -62,8 +62,9 @@ public class DialogueTests : GameTest
     public void IntroPlaysTheDialogueThenTheMurdererEntersTheBodyAndRoomOneLoads()
     {
         var gameController = BootGame();
-        GameObject.Find("Main Camera").SetActive(false);
         E1_Intro_Director director = null;
+        SceneManager.LoadScene("E1_Intro");
+        StandIn.Frame();
         StandIn.Build(() =>
         {
             director = Make<E1_Intro_Director>("Director");
@@ -130,7 +131,7 @@ public class DialogueTests : GameTest
         var marker = Make<HelperPositionMarker>("HelperPosition", new Vector3(2, 1, 0));
         (marker.scale, marker.layerOrder) = (0.5f, 7);
         helper.animator.SetState("Hide");
-        new GameObject("HelpButton").AddComponent<Helper>().ShowHelp();
+        GameGlobalProperties.PuzzleHelpButton.GetComponent<Helper>().ShowHelp();
         Assert.Equal(new Vector3(2, 1, 0), helper.transform.position);
         Assert.Equal(new Vector3(0.5f, 0.5f, 1), helper.transform.localScale);
         Assert.Equal(7, helper.GetComponent<SpriteRenderer>().sortingOrder);

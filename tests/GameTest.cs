@@ -44,11 +44,16 @@ public abstract class GameTest : IDisposable
         File.WriteAllBytes(SavePath, content);
     }
 
-    /// <summary>The boot scene, woken and run for one frame, as the game starts.</summary>
+    /// <summary>
+    /// The boot scene, woken and run for one frame as the game starts, behind its device check; the
+    /// scene it loads holds only its camera, where a test builds what its job's scripts look up.
+    /// </summary>
     protected static GameController BootGame()
     {
         global::Boot.Build();
+        UnityEngine.Object.FindObjectOfType<CheckIMEI>().gameObject.SetActive(false);
         StandIn.Frame();
+        global::Boot.MainCamera();
         return GlobalProperties.GameController;
     }
 
@@ -95,12 +100,16 @@ public abstract class GameTest : IDisposable
     protected static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 
-    /// <summary>Loads a room scene, builds its objects as the scene holds them and runs their Start.</summary>
+    /// <summary>Loads a room scene, builds its camera and objects as the scene holds them and runs their Start.</summary>
     protected static void Enter(string scene, Action build)
     {
         SceneManager.LoadScene(scene);
         StandIn.Frame();
-        StandIn.Build(build);
+        StandIn.Build(() =>
+        {
+            global::Boot.MainCamera();
+            build();
+        });
         StandIn.Frame();
     }
 

@@ -212,13 +212,9 @@ public class LookAndSoundTests : GameTest
     }
 
     [Fact]
-    public void DeviceCheckQuitsOnAnUnlistedDevice()
+    public void DeviceCheckOfTheBootQuitsOnAnUnlistedDevice()
     {
-        Make<CheckIMEI>("Check").targetIds = new[] { "not-this-device" };
-        StandIn.Frame();
-        Assert.True(StandIn.QuitRequested);
-        StandIn.Reset();
-        Make<CheckIMEI>("Check");
+        Boot.Build();
         StandIn.Frame();
         Assert.True(StandIn.QuitRequested);
     }

@@ -121,6 +121,8 @@ public class MovementTests : GameTest
         TapWorld(1, 0);
         StandIn.RunSeconds(0.5f);
         Assert.Equal("E1_SplashScreen", Scene);
+        StandIn.RunSeconds(1);
+        Assert.True(Playing("FX_PowerGenerator"));
         door.IsEnabled = true;
         TapWorld(1, 0);
         Assert.True(agent.animator.GetBool("Pickup"));

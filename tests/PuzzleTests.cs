@@ -101,7 +101,7 @@ public class PuzzleTests : GameTest
         {
             room = Room3();
             Agent(2.3f);
-            keys = Use<UseItem>("VanKeys", "").gameObject.AddComponent<CarKeysInteractionManager>();
+            keys = Use<UseItem>("VanKeys", "E1R8CarKeys").gameObject.AddComponent<CarKeysInteractionManager>();
             (keys.node, keys.vanAnimator, keys.vanSpeed, keys.trapDoor) = (Make<NavNode>("VanNode", new Vector3(3, 0, 0)), room.vanAnimated.GetComponent<Animator>(), 5, room.trapDoorInteraction);
             GameObject Marker(string name, float x) => Make<Transform>(name, new Vector3(x, 0, 0)).gameObject;
             (keys.position, keys.vanPosition, keys.playerStartPos) = (Marker("Mount", 2.5f), Marker("VanStop", 6), Marker("Out", 7));
@@ -113,6 +113,7 @@ public class PuzzleTests : GameTest
         keys.OnAnimationComplete += () => done++;
         (GlobalProperties.Agent.originNode, GlobalProperties.Agent.destinationNode) = (keys.node, keys.node);
         StandIn.RunSeconds(0.5f);
+        Hold("E1R8CarKeys");
         TapAndWait(2.5f);
         Assert.Equal(Vector3.zero, GlobalProperties.Agent.transform.localScale);
         Assert.Same(keys.cameraTarget, Camera.main.GetComponent<CameraFollow>().target);
@@ -249,12 +250,10 @@ public class PuzzleTests : GameTest
         Assert.Equal(Vector3.zero, keypad.parent.localScale);
         Assert.Equal(One, GlobalProperties.SaveGameIcon.transform.localScale);
 
-        var container = keypad.parent.gameObject.AddComponent<E1_R7_KeypadContainer>();
-        ((RectTransform)container.transform).screenRect = new Rect(0, 0, 1920, 1080);
+        ((RectTransform)keypad.parent).screenRect = new Rect(0, 0, 1920, 1080);
         SafeKeypadButton.Show();
-        StandIn.Frame();
         StandIn.Tap(100, 100);
-        Assert.Equal(Vector3.zero, container.transform.localScale);
+        Assert.Equal(Vector3.zero, keypad.parent.localScale);
     }
 
     [Fact]

@@ -98,12 +98,11 @@ public class RoomOneTests : GameTest
         StandIn.RunSeconds(1);
         Assert.Equal(Vector3.zero, Keypad.parent.localScale);
 
-        var container = Keypad.parent.gameObject.AddComponent<E1_R1_KeypadContainer>();
-        ((RectTransform)container.transform).screenRect = new Rect(0, 0, 1920, 1080);
-        (container.transform.localScale, GlobalProperties.GameController.isInputLocked) = (new Vector3(1, 1, 1), false);
-        StandIn.Frame();
+        var container = Keypad.parent;
+        ((RectTransform)container).screenRect = new Rect(0, 0, 1920, 1080);
+        (container.localScale, GlobalProperties.GameController.isInputLocked) = (new Vector3(1, 1, 1), false);
         StandIn.Tap(100, 100);
-        Assert.Equal(Vector3.zero, container.transform.localScale);
+        Assert.Equal(Vector3.zero, container.localScale);
     }
 
     [Fact]
