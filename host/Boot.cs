@@ -155,12 +155,11 @@ public static class Boot
     });
 
     /// <summary>The camera that each scene holds, with the post-processing profile that the settings read.</summary>
-    public static Camera MainCamera()
+    public static void MainCamera()
     {
         var camera = new GameObject("Main Camera", typeof(Camera), typeof(PostProcessingBehaviour)) { tag = "MainCamera" };
         camera.transform.position = new Vector3(0, 0, -10);
         camera.GetComponent<PostProcessingBehaviour>().profile = ScriptableObject.CreateInstance<PostProcessingProfile>();
-        return camera.GetComponent<Camera>();
     }
 
     static Transform Keypad(Transform canvas, string name, Type containerScript, Type button)
