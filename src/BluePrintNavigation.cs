@@ -20,7 +20,7 @@ public class BluePrintNavigation : MonoBehaviour
         Vector3 mousePos = Input.mousePosition;
         Vector3 scrollPos = this.transform.GetComponent<RectTransform>().transform.position;
                        
-        this.transform.GetComponent<RectTransform>().transform.position = Vector2.Lerp(scrollPos, new Vector2(mousePos.x - Mathf.Abs(distance.x), (mousePos.y + distance.y)), Time.deltaTime * dragSpeed);
+        this.transform.GetComponent<RectTransform>().transform.position = Vector2.Lerp(scrollPos, new Vector2(mousePos.x - distance.x, (mousePos.y + distance.y)), Time.deltaTime * dragSpeed);
     }
 
     public void TapAndDrag()

@@ -1,7 +1,7 @@
 /*
  * Draws a full-screen one-pixel texture of color over the game and steps its alpha toward clear
  * (FadeIn) or opaque (FadeOut), raising OnFadedIn or OnFadedOut when the end is reached. FadeIn
- * and FadeOut only set request flags; Update starts a stepping coroutine on every frame while a
+ * and FadeOut only set request flags; Update starts one stepping coroutine at a time while a
  * request is pending and not yet complete.
  */
 using UnityEngine;
@@ -21,6 +21,7 @@ public class CameraFade : MonoBehaviour
     bool fadedOut;
     bool doFadeIn;
     bool doFadeOut;
+    bool stepping;
 
     Texture2D fadePanel;
 
@@ -55,6 +56,7 @@ public class CameraFade : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        if (stepping) return;
         // Once fadedIn is set, further FadeIn calls do nothing until a FadeOut completes, and the
         // same holds the other way round.
         if (!fadedIn && doFadeIn)
@@ -83,14 +85,16 @@ public class CameraFade : MonoBehaviour
     {
         // Each step waits fadeOutSpeed seconds and then adds threshold to alpha; with a threshold
         // of 0.25, four steps take alpha from 0 to 1.
+        stepping = true;
         yield return new WaitForSeconds(fadeOutSpeed);
+        stepping = false;
         Color panelColor = fadePanel.GetPixel(0, 0);
         panelColor.a += threshold;
 
         fadePanel.SetPixel(0, 0, panelColor);
         fadePanel.Apply();
 
-        if (panelColor.a >= 1 && !fadedOut)
+        if (panelColor.a >= 1)
         {
             fadedIn = false;
             fadedOut = true;
@@ -102,12 +106,14 @@ public class CameraFade : MonoBehaviour
 
     IEnumerator ShowImage()
     {
+        stepping = true;
         yield return new WaitForSeconds(fadeInSpeed);
+        stepping = false;
         Color panelColor = fadePanel.GetPixel(0, 0);
         panelColor.a -= threshold;
         fadePanel.SetPixel(0, 0, panelColor);
         fadePanel.Apply();
-        if (panelColor.a <= 0 && !fadedIn)
+        if (panelColor.a <= 0)
         {
             fadedIn = true;
             fadedOut = false;

@@ -117,6 +117,7 @@ public class CarKeysInteractionManager : MonoBehaviour
                 Camera.main.GetComponent<CameraFollow>().target = cameraTarget;
 
                 StartCoroutine(WaitToMount());
+                isInNodePos = false;
             }
         }
         else if (drive)
@@ -128,6 +129,7 @@ public class CarKeysInteractionManager : MonoBehaviour
             if (vanPos.x >= vanPosition.transform.position.x)
             {
                 StartCoroutine(WaitForDriving());
+                drive = false;
                 // change camera back
                 Camera.main.GetComponent<CameraFollow>().target = GlobalProperties.Agent.gameObject;
                 GlobalProperties.Agent.transform.position = playerStartPos.transform.position;

@@ -116,7 +116,7 @@ public class DoorInteraction : Interaction
         }
     }
 
-    private void OnCollisionExit2D(Collision2D collision)
+    private void OnTriggerExit2D(Collider2D collision)
     {
         if (collision.gameObject.GetInstanceID() == detector.GetInstanceID())
         {
@@ -195,6 +195,6 @@ public class DoorInteraction : Interaction
     {
         Gizmos.color = Color.yellow;
         var dist = distance;
-        Gizmos.DrawLine(transform.position, new Vector3(transform.position.x + dist, transform.position.y, transform.position.y));
+        Gizmos.DrawLine(transform.position, new Vector3(transform.position.x + dist, transform.position.y, transform.position.z));
     }
 }

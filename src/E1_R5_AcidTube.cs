@@ -27,7 +27,7 @@ public class E1_R5_AcidTube : MonoBehaviour
         currentSeconds = currentSeconds + (currentMinutes * 60);
 
         unit = sizeRange / totalSecond;
-        acidHeight = (totalSecond - currentSeconds) * unit;
+        acidHeight = minimumSize + (totalSecond - currentSeconds) * unit;
 
         var liquidScale = liquid.transform.localScale;
         liquidScale.y = acidHeight;

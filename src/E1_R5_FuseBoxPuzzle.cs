@@ -285,7 +285,7 @@ public class E1_R5_FuseBoxPuzzle : MonoBehaviour
 
         acid.transform.localScale = scale;
 
-        if (scale.y <= 0)
+        if (scale.y <= tube.minimumSize)
         {
             yield break;
         }

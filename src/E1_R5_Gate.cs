@@ -134,7 +134,7 @@ public class E1_R5_Gate : MonoBehaviour
         {
             Vector3 pos = mask.transform.localPosition;
             pos.y = OpenY;
-            mask.transform.localPosition = Vector2.MoveTowards(mask.transform.localPosition, pos, Time.deltaTime * barSpeed);
+            mask.transform.localPosition = Vector3.MoveTowards(mask.transform.localPosition, pos, Time.deltaTime * barSpeed);
         }
     }
 
@@ -150,7 +150,7 @@ public class E1_R5_Gate : MonoBehaviour
         {
             Vector3 pos = mask.transform.localPosition;
             pos.y = ClosedY;
-            mask.transform.localPosition = Vector2.MoveTowards(mask.transform.localPosition, pos, Time.deltaTime * barSpeed);
+            mask.transform.localPosition = Vector3.MoveTowards(mask.transform.localPosition, pos, Time.deltaTime * barSpeed);
         }
     }
 

@@ -27,6 +27,7 @@ public class E1_R5_RoomSetting : MonoBehaviour, IRoomSetting
         {
             if (value != isTrapDoorUsed)
             {
+                isTrapDoorUsed = value;
                 Setting.States.Where(c => c.Id == 1).First().IsChanged = value;
 
                 Save();

@@ -137,8 +137,10 @@ public class GameController : MonoBehaviour
                 stream.Close();
             }
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            Debug.Log("SaveGame failed: " + e.Message);
+            if (GlobalProperties.SaveGameIcon != null) GlobalProperties.SaveGameIcon.Hide();
         }
 
     }
@@ -154,7 +156,7 @@ public class GameController : MonoBehaviour
 
             if (saveFileName.Trim() == string.Empty) return false;
 
-            IFormatter formatter = new BinaryFormatter();
+            IFormatter formatter = new BinaryFormatter { Binder = new SaveGameBinder() };
             string filePath = folder + "/" + saveFileName + ".sg";
 
             using (Stream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))

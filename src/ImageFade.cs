@@ -18,6 +18,7 @@ public class ImageFade : MonoBehaviour
 
     bool doFadeIn = false;
     bool doFadeOut = false;
+    bool stepping = false;
 
     #region Declarations
     public delegate void OnFadedInHandler();
@@ -46,6 +47,7 @@ public class ImageFade : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        if (stepping) return;
         if (!fadedIn && doFadeIn)
         {
             StartCoroutine(ShowImage());
@@ -70,7 +72,9 @@ public class ImageFade : MonoBehaviour
 
     IEnumerator ShowImage()
     {
+        stepping = true;
         yield return new WaitForSeconds(fadeInSpeed);
+        stepping = false;
 
         foreach (var image in images)
         {
@@ -94,7 +98,9 @@ public class ImageFade : MonoBehaviour
 
     IEnumerator HideImage()
     {
+        stepping = true;
         yield return new WaitForSeconds(fadeOutSpeed);
+        stepping = false;
 
         foreach (var image in images)
         {

@@ -122,6 +122,7 @@ public class Pickup : Interaction
                 BeforeInteractionComplete = true;
                 playerInBound = true;
                 DoPlayAnimation();
+                OnAnimationStarted();
             }
         }
     }

@@ -163,6 +163,7 @@ public class ReverseTimer : MonoBehaviour
 
         if (isStarted)
         {
+            StopAllCoroutines();
             StartCoroutine(GenerateTimerText());
             // Clearing the flag stops a second chain from starting on the next fixed step.
             isStarted = false;

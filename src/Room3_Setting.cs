@@ -215,7 +215,7 @@ public class Room3_Setting : MonoBehaviour, IRoomSetting
                 }
                 else
                 {
-                    hose.Reset();
+                    gasCan.Reset();
 
 
                     carInteractionManager.canIsFullTriggered = false;

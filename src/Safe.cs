@@ -116,6 +116,8 @@ public class Safe : MonoBehaviour
     {
         keyCard = GameObject.Find("KeyCard");
         keyCard.transform.localScale = Vector3.zero;
+        watch = GameObject.Find("Watch");
+        watch.transform.localScale = Vector3.zero;
     }
 
     public void HideKeyCard()

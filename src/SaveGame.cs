@@ -24,3 +24,23 @@ public class SaveGame
     public string AgentDestinationNode { get; set; }
     public bool IsGameFinished { get; set; }
 }
+
+/// <summary>
+/// Lets the save file's reader build only the types that a SaveGame holds; any other type in the
+/// file fails the load.
+/// </summary>
+public class SaveGameBinder : System.Runtime.Serialization.SerializationBinder
+{
+    static readonly Type[] savedTypes =
+    {
+        typeof(SaveGame), typeof(RoomSetting), typeof(RoomState), typeof(GlobalProperties.Direction),
+        typeof(List<RoomSetting>), typeof(List<RoomState>), typeof(List<object>), typeof(List<string>)
+    };
+
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+        var type = Type.GetType(typeName + ", " + assemblyName);
+        if (type != null && Array.IndexOf(savedTypes, type) >= 0) return type;
+        throw new System.Runtime.Serialization.SerializationException("Not a saved game type: " + typeName);
+    }
+}

@@ -53,6 +53,7 @@ public class SwitchToGameplay : MonoBehaviour
         if (fadedIn && fadedOut==false)
         {
             StartCoroutine(Wait());
+            fadedIn = false;
         }
         else if (fadedOut)
         {

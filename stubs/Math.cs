@@ -61,6 +61,14 @@ namespace UnityEngine
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
+
+        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
+        {
+            var delta = target - current;
+            var dist = delta.magnitude;
+            if (dist <= maxDistanceDelta || dist == 0) return target;
+            return current + delta * (maxDistanceDelta / dist);
+        }
     }
 
     public struct Color

@@ -49,6 +49,12 @@ public class AcidMachineTests : GameTest
         StandIn.RunSeconds(4);
         Assert.Equal("E1_GameOver", Scene);
         Assert.Single(events, 'T');
+
+        timer.StartTimer();
+        StandIn.RunSeconds(0.5f);
+        timer.StartTimer();
+        StandIn.RunSeconds(2.5f);
+        Assert.Equal("00:57", timer.timerText);
     }
 
     [Fact]

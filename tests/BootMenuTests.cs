@@ -44,7 +44,7 @@ public class BootMenuTests : GameTest
         var handler = Object.FindObjectOfType<SplashScreenHandler>();
         Assert.Same(handler.persianImage, handler.splashImage.sprite);
 
-        StandIn.RunSeconds(5);
+        StandIn.RunSeconds(7);
         Assert.Equal("E1_SplashScreen", Scene);
         StandIn.RunSeconds(1);
         Assert.Equal("E1_Menu", Scene);
@@ -225,12 +225,12 @@ public class BootMenuTests : GameTest
         teaser.teaser_FA = new GameObject("Teaser_FA");
         StandIn.Frame();
         teaser.OnTap();
-        StandIn.RunSeconds(1);
+        StandIn.RunSeconds(1.5f);
         Assert.Equal("E1_SplashScreen", Scene);
         Assert.False(teaser.teaser_FA.activeSelf);
 
         teaser.OnTap();
-        StandIn.RunSeconds(1);
+        StandIn.RunSeconds(1.5f);
         Assert.Equal("E1_Menu", Scene);
     }
 

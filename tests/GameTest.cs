@@ -79,6 +79,14 @@ public abstract class GameTest : IDisposable
         return agent;
     }
 
+    /// <summary>The player between two nodes, as a save reads it.</summary>
+    protected static NavAgent AgentOnNodes(float x = 3, float y = -1)
+    {
+        var agent = Agent(x, y);
+        (agent.originNode, agent.destinationNode, agent.direction) = (Make<NavNode>("Node (3)"), Make<NavNode>("Node (4)"), GlobalProperties.Direction.Left);
+        return agent;
+    }
+
     protected static GameObject Child(Transform parent, string name, Vector2 box)
     {
         var go = new GameObject(name, typeof(BoxCollider2D));

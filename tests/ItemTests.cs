@@ -13,14 +13,15 @@ public class ItemTests : GameTest
         var agent = Agent(1.7f);
         var knife = Item<Pickup>("Knife", "E1R1Knife", new Vector3(2, 0, 0));
         knife.soundName = "FX_Pickup";
-        var picked = 0;
+        var (picked, started) = (0, 0);
         knife.OnPickedUp += () => picked++;
+        knife.AnimationStarted += () => started++;
         StandIn.RunSeconds(0.5f);
         TapWorld(2, 0);
         StandIn.Frame();
         Assert.False(agent.animator.GetBool("Pickup") || GlobalProperties.GameController.isInputLocked);
 
-        GlobalProperties.AllowPickup = true;
+        (GlobalProperties.AllowPickup, agent.direction) = (true, GlobalProperties.Direction.Right);
         TapWorld(2, 0);
         Assert.True(agent.animator.GetBool("Pickup") && GlobalProperties.GameController.isInputLocked);
         Assert.Equal(0, agent.animator.GetFloat("Speed"));
@@ -31,7 +32,7 @@ public class ItemTests : GameTest
         Assert.Same(knife.GetComponent<Item>().inventorySprite, GlobalProperties.ItemInfoPopUp.image.sprite);
         Assert.True(GlobalProperties.ItemInfoPopUp.GetComponent<Animator>().GetBool("Open"));
         Assert.True(Playing("FX_Pickup"));
-        Assert.Equal(1, picked);
+        Assert.Equal((1, 1), (picked, started));
         Assert.False(GlobalProperties.GameController.isInputLocked);
     }
 

@@ -131,14 +131,14 @@ public class LookAndSoundTests : GameTest
         images.FadeIn();
         StandIn.RunSeconds(0.05f);
         Assert.Equal(0, images.images[1].color.a);
-        StandIn.RunSeconds(0.1f);
-        Assert.InRange(images.images[1].color.a, 0.1f, 0.9f);
+        StandIn.RunSeconds(0.25f);
+        Assert.Equal(0.2f, images.images[1].color.a, 4);
         Assert.Equal("", events);
-        StandIn.RunSeconds(1);
+        StandIn.RunSeconds(1.2f);
         Assert.Equal("Ii", events);
         fade.FadeOut();
         images.FadeOut();
-        StandIn.RunSeconds(1);
+        StandIn.RunSeconds(1.5f);
         Assert.Equal("IiOo", events);
 
         var desolve = GlobalProperties.DesolveScreen;
@@ -202,6 +202,7 @@ public class LookAndSoundTests : GameTest
     public void PersianTextComponentsShowTheShapedLinesAndKeepLatinWords()
     {
         Assert.Equal(" \uFEEA\uFB7D\uFE91UV  \uFEE1\uFEFC\uFEB3", ArabicFixer.Fix("بچه UV سلام", false));
+        Assert.Equal("UV  \uFEE1\uFEFC\uFEB3 ", ArabicFixer.Fix("UV  سلام", false));
         Assert.Equal("\uFEEA\uFB7D\uFE91" + Environment.NewLine + "\uFEE1\uFEFC\uFEB3", ArabicFixer.Fix("بچه\nسلام"));
         var mesh = Make<Fix3dTextCS>("Title", default, typeof(TextMesh));
         var gui = Make<FixGUITextCS>("Label", default, typeof(GUIText));

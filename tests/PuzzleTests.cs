@@ -67,7 +67,7 @@ public class PuzzleTests : GameTest
         E1_R4_UseGasCan generator = null;
         void Build()
         {
-            Agent(2.3f);
+            AgentOnNodes(2.3f, 0);
             generator = Use<UseItem>("Generator", "E1R4GasCan").gameObject.AddComponent<E1_R4_UseGasCan>();
             (generator.lights, generator.smoke) = (new GameObject("Lights"), Make<ParticleSystem>("Smoke"));
             generator.lights.transform.localScale = Vector3.zero;
@@ -102,7 +102,7 @@ public class PuzzleTests : GameTest
             room = Room3();
             Agent(2.3f);
             keys = Use<UseItem>("VanKeys", "E1R8CarKeys").gameObject.AddComponent<CarKeysInteractionManager>();
-            (keys.node, keys.vanAnimator, keys.vanSpeed, keys.trapDoor) = (Make<NavNode>("VanNode", new Vector3(3, 0, 0)), room.vanAnimated.GetComponent<Animator>(), 5, room.trapDoorInteraction);
+            (keys.node, keys.vanAnimator, keys.vanSpeed, keys.trapDoor) = (Make<NavNode>("VanNode", new Vector3(3, 0, 0)), room.vanAnimated.GetComponent<Animator>(), 20, room.trapDoorInteraction);
             GameObject Marker(string name, float x) => Make<Transform>(name, new Vector3(x, 0, 0)).gameObject;
             (keys.position, keys.vanPosition, keys.playerStartPos) = (Marker("Mount", 2.5f), Marker("VanStop", 6), Marker("Out", 7));
             (keys.playerFinalPos1, keys.playerFinalPos2, keys.cameraTarget) = (Marker("Final1", 5), Marker("Final2", 4), Marker("VanCamera", 0));
@@ -120,9 +120,12 @@ public class PuzzleTests : GameTest
 
         StandIn.RunSeconds(4);
         Assert.Equal(6, room.vanAnimated.transform.position.x);
-        StandIn.RunSeconds(8);
+        StandIn.RunSeconds(2);
+        Assert.Equal(1, done);
+        StandIn.RunSeconds(6);
         Assert.Equal(4, GlobalProperties.Agent.transform.position.x);
-        Assert.True(room.trapDoorInteraction.IsEnabled && State("R3", 4) && done > 0);
+        Assert.True(room.trapDoorInteraction.IsEnabled && State("R3", 4));
+        Assert.Equal(1, done);
         Assert.False(GlobalProperties.GameController.isInputLocked);
         Assert.True(System.IO.File.Exists(SavePath));
 
@@ -162,8 +165,8 @@ public class PuzzleTests : GameTest
         var bluePrint = Use<UseItem>("BluePrint", "").gameObject.AddComponent<E1_R6_BluePrint>();
         bluePrint.bluePrintBackButton = new GameObject("BluePrintBackButton");
         var container = Boot.Add(null, "BluePrintContainer", typeof(BoxCollider2D)).AddComponent<BluePrintNavigation>();
-        container.transform.position = new Vector3(-20, 0, 0);
-        container.GetComponent<BoxCollider2D>().size = new Vector2(60, 60);
+        (container.transform.position, container.dragSpeed) = (new Vector3(1000, 540, 0), 60);
+        container.GetComponent<BoxCollider2D>().size = new Vector2(2200, 2200);
         container.gameObject.SetActive(false);
         GameGlobalProperties.ShowPuzzleButton();
         StandIn.RunSeconds(0.5f);
@@ -178,7 +181,7 @@ public class PuzzleTests : GameTest
         StandIn.Run(3);
         StandIn.Pointer(1060, 540, false);
         StandIn.Frame();
-        Assert.True(container.transform.position.x > -20);
+        Assert.Equal(new Vector3(1100, 540, 0), container.transform.position);
 
         container.BluePrintBackButton();
         StandIn.Frame();
@@ -221,7 +224,7 @@ public class PuzzleTests : GameTest
         var gameController = BootGame();
         E1_R7_RoomSetting room = null;
         Enter("E1_R7", () => { Room7(); Agent(2.3f); });
-        Enter("E1_R7", () => { room = Room7(); Agent(2.3f); });
+        Enter("E1_R7", () => { room = Room7(); AgentOnNodes(2.3f, 0); });
         var keypad = gameController.transform.Find("Canvas/SafeKeypadContainer/Keypad");
         void Press(params int[] digits)
         {

@@ -15,12 +15,6 @@ public class SaveRoomTests : GameTest
         return gameController;
     }
 
-    static void AgentOnNodes()
-    {
-        var agent = Agent(3, -1);
-        (agent.originNode, agent.destinationNode, agent.direction) = (Make<NavNode>("Node (3)"), Make<NavNode>("Node (4)"), GlobalProperties.Direction.Left);
-    }
-
     [Fact]
     public void SaveWritesTheGameAndAFreshControllerLoadsItBack()
     {
@@ -46,6 +40,9 @@ public class SaveRoomTests : GameTest
         Assert.Equal(One, icon.transform.localScale);
         StandIn.RunSeconds(2.1f);
         Assert.Equal(Vector3.zero, icon.transform.localScale);
+        gameController.folder = file;
+        gameController.SaveGame();
+        Assert.Equal(Vector3.zero, icon.transform.localScale);
 
         StandIn.Reset();
         gameController = BootIn(folder);
@@ -69,6 +66,10 @@ public class SaveRoomTests : GameTest
         Assert.True(gameController.LoadGame());
         StandIn.Frame();
         Assert.Equal("E1_Ending", Scene);
+
+        var foreign = new SaveGame { RoomSettings = new() { new RoomSetting { States = { new RoomState { Values = { new Version(1, 0) } } } } }, InventoryItemSerials = new() };
+        using (var stream = File.Create(file)) new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, foreign);
+        Assert.False(gameController.LoadGame());
 
         gameController.saveFileName = " ";
         Assert.False(gameController.LoadGame());
@@ -141,8 +142,9 @@ public class SaveRoomTests : GameTest
         Assert.Equal(Vector3.zero, room.car_hose.transform.localScale);
         Assert.Equal(-4, room.vanAnimated.transform.position.x);
 
-        Room("R3").States.ForEach(s => s.IsChanged = true);
+        Room("R3").States.ForEach(s => s.IsChanged = s.Id != 2);
         Enter("E1_R3", () => room = Room3());
+        Assert.True(room.car.GetComponents<UseItem>().First(u => u.itemSerial == "E1R6Hose").IsSatisfied);
         Assert.Equal(new Vector3(11.38035f, 11.38035f, 11.38035f), room.car_hose.transform.localScale);
         Assert.Equal(Vector3.zero, room.toolBox.transform.localScale);
         Assert.Equal(9, room.vanAnimated.transform.position.x);
@@ -193,7 +195,7 @@ public class SaveRoomTests : GameTest
     {
         BootGame();
         E1_R5_RoomSetting room = null;
-        Enter("E1_R5", () => room = Room5());
+        Enter("E1_R5", () => { room = Room5(); AgentOnNodes(); });
         Assert.Equal(6, Room("R5").States.Count);
         Assert.True(State("*", 5) && State("*", 8));
         Assert.Equal(One, GlobalProperties.SaveGameIcon.transform.localScale);
@@ -226,5 +228,7 @@ public class SaveRoomTests : GameTest
         Assert.Equal(One, room.keyCard.transform.localScale);
         Assert.Equal(One, room.watch.transform.localScale);
         Assert.True(room.keyCard.GetComponent<Pickup>().isEnabled && room.watch.GetComponent<Pickup>().isEnabled);
+        safe.CloseSafe();
+        Assert.Equal(Vector3.zero, room.watch.transform.localScale);
     }
 }

@@ -28,7 +28,7 @@ namespace ArabicSupport
             String temp = String.Empty;
             foreach (String str2 in strs)
             {
-                if (Char.IsLower(str2.ToLower()[str2.Length / 2]))
+                if (str2.Length > 0 && Char.IsLower(str2.ToLower()[str2.Length / 2]))
                 {
                     toreturn += Fix(temp) + str2 + " ";
                     temp = String.Empty;
@@ -48,7 +48,7 @@ namespace ArabicSupport
             // split the text; each line is then fixed on its own and rejoined with that separator.
             if (str.Contains("\n"))
             {
-                str = str.Replace("\n", Environment.NewLine);
+                str = str.Replace(Environment.NewLine, "\n").Replace("\n", Environment.NewLine);
             }
             if (str.Contains(Environment.NewLine))
             {
