@@ -41,7 +41,7 @@ public class E1_R4_UseGasCan : MonoBehaviour
         try
         {
             var r = GlobalProperties.GameController.FindRoomSetting("*");
-            if (!r.States.Where(c => c.Id == 5).First().IsChanged)
+            if (!r.States.Where(c => c.Id == (int)MasterRoomSetting.State.E1_IsPlay03_CutSceneFinished).First().IsChanged)
             {
                 GlobalProperties.GameController.SaveGame();
             }

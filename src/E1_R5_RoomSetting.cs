@@ -90,11 +90,11 @@ public class E1_R5_RoomSetting : MonoBehaviour, IRoomSetting
 
         var current = GlobalProperties.GameController.RoomSettings.Where(c => c.RoomName == "*").First();
 
-        if (!current.States.Where(c => c.Id == 5).First().IsChanged)
+        if (!current.States.Where(c => c.Id == (int)MasterRoomSetting.State.E1_IsPlay03_CutSceneFinished).First().IsChanged)
         {
             try
             {
-                if (!GlobalProperties.GameController.FindRoomSetting("*").States.Where(c => c.Id == 5).First().IsChanged)
+                if (!GlobalProperties.GameController.FindRoomSetting("*").States.Where(c => c.Id == (int)MasterRoomSetting.State.E1_IsPlay03_CutSceneFinished).First().IsChanged)
                 {
                     GlobalProperties.GameController.SaveGame();
                 }
@@ -105,7 +105,7 @@ public class E1_R5_RoomSetting : MonoBehaviour, IRoomSetting
             }
         }
 
-        current.States.Where(c => c.Id == 5).First().IsChanged = true;
+        current.States.Where(c => c.Id == (int)MasterRoomSetting.State.E1_IsPlay03_CutSceneFinished).First().IsChanged = true;
         GlobalProperties.GameController.SaveRoomSetting(current);
 
         GlobalProperties.GameController.SetGlobalUI();

@@ -204,7 +204,7 @@ public class GameController : MonoBehaviour
         var s = RoomSettings.Where(c => c.RoomName == "R1").FirstOrDefault();
         if (s != null)
         {
-            var pickState = s.States.Where(c => c.Id == 3).FirstOrDefault();
+            var pickState = s.States.Where(c => c.Id == (int)Room1Setting.State.E1_R1_BackPack_IsPickup).FirstOrDefault();
             GlobalProperties.AllowPickup = pickState.IsChanged;
             GlobalProperties.InventoryButton.Show();
             GlobalProperties.UsingSlot.Show();

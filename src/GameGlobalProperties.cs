@@ -75,10 +75,10 @@ public static class GameGlobalProperties
         var knifeIsOnTheShelf = false;
         if (R0 != null)
             knifeIsOnTheShelf = R0.States.Where(p => p.Id == 9).First().IsChanged;
-        var bothHandFreed = R1.States.Where(p => p.Id == 4).First().IsChanged == knifeIsUsable;
+        var bothHandFreed = R1.States.Where(p => p.Id == (int)Room1Setting.State.IsHappen).First().IsChanged == knifeIsUsable;
         // The door, safe and code flags read as true while their state has not changed, and also
         // when their room is missing.
-        var cabinetDoorIsOpen = !R1.States.Where(p => p.Id == 5).First().IsChanged;
+        var cabinetDoorIsOpen = !R1.States.Where(p => p.Id == (int)Room1Setting.State.E1_R1_KeyPad_IsRightPassword_IsGained).First().IsChanged;
         var doorIsOpned = true;
         if (R7 != null)
             doorIsOpned = !R7.States.Where(p => p.Id == 1).First().IsChanged;

@@ -94,7 +94,7 @@ public class Room3_Setting : MonoBehaviour, IRoomSetting
         Save();
         try {
             var r = GlobalProperties.GameController.FindRoomSetting("*");
-            if (!r.States.Where(c => c.Id == 5).First().IsChanged) {
+            if (!r.States.Where(c => c.Id == (int)MasterRoomSetting.State.E1_IsPlay03_CutSceneFinished).First().IsChanged) {
                 try {
                     GlobalProperties.GameController.SaveGame();
 
@@ -150,7 +150,7 @@ public class Room3_Setting : MonoBehaviour, IRoomSetting
 
         try {
             var rr = GlobalProperties.GameController.FindRoomSetting("*");
-            if (!rr.States.Where(c => c.Id == 5).First().IsChanged) {
+            if (!rr.States.Where(c => c.Id == (int)MasterRoomSetting.State.E1_IsPlay03_CutSceneFinished).First().IsChanged) {
                 try {
                     GlobalProperties.GameController.SaveGame();
                 }

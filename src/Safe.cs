@@ -68,7 +68,7 @@ public class Safe : MonoBehaviour
         {
             var result = GlobalProperties.GameController.FindRoomSetting($"*")
                 .States
-                .Where(c => c.Id == 5)
+                .Where(c => c.Id == (int)MasterRoomSetting.State.E1_IsPlay03_CutSceneFinished)
                 .First().IsChanged;
 
             if (result == false)
