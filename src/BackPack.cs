@@ -21,7 +21,7 @@ public class BackPack : MonoBehaviour
 
     private void ClickDetector_GameObjectClicked(System.Collections.Generic.List<ClickData> clickData, UnityEngine.Vector2 worldClickPosition)
     {
-        var clickedItem = clickData.Where(c => (c.itemObject).GetInstanceID() == this.gameObject.GetInstanceID()).FirstOrDefault();
+        var clickedItem = clickData.Where(c => c.itemObject.GetInstanceID() == this.gameObject.GetInstanceID()).FirstOrDefault();
         isSaid = clickedItem != null;
     }
 

@@ -102,7 +102,7 @@ public class E1_R0_Gameplay : MonoBehaviour {
         if (animator.GetCurrentAnimatorStateInfo(0).IsName ("Fall") && !animator.IsInTransition (0)) {
             rope.transform.localScale = ropeScale;
             GlobalProperties.Agent.GetComponent<Spine.Unity.SkeletonAnimator> ().SetSlotState ("Rope", false);
-            player.transform.position = Vector2.Lerp (player.transform.position, (Vector2) fallPosition, Time.deltaTime * fallSpeed);
+            player.transform.position = Vector2.Lerp (player.transform.position, fallPosition, Time.deltaTime * fallSpeed);
         }
         if (animator.GetCurrentAnimatorStateInfo(0).IsTag("SwitchToGameplay") && !animator.IsInTransition(0)) {
             GlobalProperties.Agent.isEnabled=true;

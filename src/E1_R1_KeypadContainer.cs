@@ -16,7 +16,7 @@ public class E1_R1_KeypadContainer : MonoBehaviour {
 
     private void ClickDetector_UIElementClicked (List<ClickData> clickData) {
         ClickData firstMatch = clickData.FirstOrDefault ();
-        if (firstMatch != null && ((Object)firstMatch.itemObject).GetInstanceID () == ((Object) gameObject).GetInstanceID ()) {
+        if (firstMatch != null && firstMatch.itemObject.GetInstanceID () == gameObject.GetInstanceID ()) {
             transform.localScale = Vector3.zero;
         }
     }

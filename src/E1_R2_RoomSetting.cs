@@ -88,7 +88,7 @@ public class E1_R2_RoomSetting : MonoBehaviour
             switch (state.Id)
             {
                 case 1:
-                    if (state.IsChanged is true)
+                    if (state.IsChanged)
                     {
                         disposalRoomDoorInteraction.IsEnabled = true;
                     }

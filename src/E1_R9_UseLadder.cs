@@ -11,7 +11,7 @@ public class E1_R9_UseLadder : MonoBehaviour
 
     private void LadderInteraction_IsDone()
     {
-        GlobalProperties.GameController.FindRoomSetting($"*")
+        GlobalProperties.GameController.FindRoomSetting("*")
                 .States
                 .Where(c => c.Id == 6)
                 .First().IsChanged = true;

@@ -27,7 +27,7 @@ public class NavNode : MonoBehaviour
 
     public float DistanceTo(Vector2 position)
     {
-        return Vector2.Distance(transform.position, (Vector2)position);
+        return Vector2.Distance(transform.position, position);
     }
 
     private void OnTriggerExit2D(Collider2D collision)

@@ -66,7 +66,7 @@ public class Safe : MonoBehaviour
         OpenSafe();
         try
         {
-            var result = GlobalProperties.GameController.FindRoomSetting($"*")
+            var result = GlobalProperties.GameController.FindRoomSetting("*")
                 .States
                 .Where(c => c.Id == (int)MasterRoomSetting.State.E1_IsPlay03_CutSceneFinished)
                 .First().IsChanged;

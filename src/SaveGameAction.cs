@@ -6,7 +6,7 @@ public class SaveGameAction : MonoBehaviour
     void Start()
     {
         var save = GlobalProperties.GameController.SaveGameObject;
-        if (save is object && save.RoomNumber > 1)
+        if (save != null && save.RoomNumber > 1)
         {
             GlobalProperties.AllowPickup = true;
         }

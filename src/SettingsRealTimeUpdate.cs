@@ -98,10 +98,10 @@ public class SettingsRealTimeUpdate : MonoBehaviour {
     }
 
     public void DisablePPE() {
-        PPE_Enabled = !true;
+        PPE_Enabled = false;
     }
 
     public void EnablePPE() {
-        PPE_Enabled = !false;
+        PPE_Enabled = true;
     }
 }
