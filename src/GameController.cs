@@ -161,8 +161,7 @@ public class GameController : MonoBehaviour
 
             using (Stream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
-                var val = formatter.Deserialize(stream);
-                var obj = val as SaveGame;
+                var obj = formatter.Deserialize(stream) as SaveGame;
 
                 RoomSettings = obj.RoomSettings;
                 SaveGameObject = obj;

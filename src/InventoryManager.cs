@@ -123,7 +123,6 @@ public class InventoryManager : MonoBehaviour
 
         RenderInventory();
 
-        var usingInventory = usingSlot.GetComponent<ItemSlot>();
         usingSlot.GetComponent<UsingSlot>().Clear();
 
         var inventorySlots = GetComponentsInChildren<ItemSlot>();

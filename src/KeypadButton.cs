@@ -86,8 +86,6 @@ public class KeypadButton : MonoBehaviour {
         _ERROR.gameObject.SetActive (false);
         _OPEN.gameObject.SetActive (false);
         canTap = true;
-
-        GameObject keypadContainer = GameObject.Find ("KeypadContainer");
     }
     public void CloseKeypadContainer () {
         GameObject keypadContainer = GameObject.Find ("KeypadContainer");

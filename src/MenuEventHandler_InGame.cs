@@ -163,18 +163,15 @@ public class MenuEventHandler_InGame : MonoBehaviour {
 
         // Hide MainMenu
         Transform mainMenu = menus.transform.Find("MainMenu");
-        var transform = mainMenu.GetComponent<RectTransform>().transform;
-        transform.localScale = Vector3.zero;
+        mainMenu.GetComponent<RectTransform>().transform.localScale = Vector3.zero;
 
         // Hide SettingsSubMenu
         Transform settingsSubMenu = menus.transform.Find("SettingsSubMenu");
-        var rectTransform1 = settingsSubMenu.GetComponent<RectTransform>();
-        rectTransform1.transform.localScale = Vector3.zero;
+        settingsSubMenu.GetComponent<RectTransform>().transform.localScale = Vector3.zero;
 
         // SettingsButtonContainer Visibility
         Transform settingsButtonContainer = menuObj.Find("SettingsButtonContainer");
-        var rectTransform = settingsButtonContainer.GetComponent<RectTransform>();
-        rectTransform.transform.localScale = showSettingsButton ? new Vector3(0.7f, 0.7f, 0.7f) : Vector3.zero;
+        settingsButtonContainer.GetComponent<RectTransform>().transform.localScale = showSettingsButton ? new Vector3(0.7f, 0.7f, 0.7f) : Vector3.zero;
 
         ResetUI();
     }
@@ -244,8 +241,7 @@ public class MenuEventHandler_InGame : MonoBehaviour {
 
         // Setting UI Container 
         Transform settingsSubMenu = menuContainer.transform.Find("SettingsSubMenu");
-        var transform = settingsSubMenu.transform;
-        transform.localScale = new Vector3(1f, 1f, 1f);
+        settingsSubMenu.transform.localScale = new Vector3(1f, 1f, 1f);
     }
 
     public void SaveSettingsEvent(GameObject settingsSubMenu) {
@@ -262,8 +258,7 @@ public class MenuEventHandler_InGame : MonoBehaviour {
         PlayerPrefs.SetFloat("settings_Brightness", newBrightness);
 
         Transform tSettingsSubMenu = menuContainer.transform.Find("SettingsSubMenu");
-        var transform = tSettingsSubMenu.transform;
-        transform.localScale = Vector3.zero;
+        tSettingsSubMenu.transform.localScale = Vector3.zero;
     }
 
     public void ReturnToMainMenuEvent(GameObject settingsSubMenu) {
@@ -275,8 +270,7 @@ public class MenuEventHandler_InGame : MonoBehaviour {
         Transform tSettingsSubMenu = menuObj.transform.Find("SettingsSubMenu");
 
         // Setting UI Container
-        var transform = tSettingsSubMenu.transform;
-        transform.localScale = Vector3.zero;
+        tSettingsSubMenu.transform.localScale = Vector3.zero;
 
         SettingsRealTimeUpdate settings = settingsSubMenu.GetComponent<SettingsRealTimeUpdate>();
         settings.ReloadSettings();

@@ -153,8 +153,7 @@ public class NavPathDetector : MonoBehaviour
                 // this allows the path computation to receive forwards/backwards positions in a path
                 if (computedDestinationNode == null)
                 {
-                    var agentOriginNode = GlobalProperties.Agent.originNode;
-                    computedOriginNode = agentOriginNode;
+                    computedOriginNode = GlobalProperties.Agent.originNode;
 
                     GlobalProperties.Agent.originNode = GlobalProperties.Agent.DestinationNode;
                 }
@@ -162,8 +161,7 @@ public class NavPathDetector : MonoBehaviour
             else
             {
                 // if the path facing the current origin node is not the same as the clicked path, switch to that
-                var agentOriginNode = GlobalProperties.Agent.originNode;
-                computedOriginNode = agentOriginNode;
+                computedOriginNode = GlobalProperties.Agent.originNode;
 
                 GlobalProperties.Agent.originNode = GlobalProperties.Agent.DestinationNode;
             }
