@@ -39,9 +39,9 @@ public class E1_R5_AcidTube : MonoBehaviour
 
     private void Timer_EverySecondTriggered()
     {
-        var plsindicator = liquid.transform.localScale;
-		plsindicator.y += unit;
-        liquid.transform.localScale = plsindicator;
+        var liquidScale = liquid.transform.localScale;
+		liquidScale.y += unit;
+        liquid.transform.localScale = liquidScale;
     }
 
     private void OnDestroy()

@@ -92,12 +92,12 @@ public class NavNode : MonoBehaviour
         for (int c = 0; c < nodes.Length; c++)
         {
             var startPos = transform.position;
-            var agentPos = (nodes[c].transform.position - startPos);
+            var toNode = nodes[c].transform.position - startPos;
             var dist = Vector2.Distance(
                 startPos,
                 nodes[c].transform.position
                 );
-            var itemHits = Physics2D.RaycastAll(startPos, (Vector2)agentPos, dist);
+            var itemHits = Physics2D.RaycastAll(startPos, (Vector2)toNode, dist);
 
             // =============================================
             // !!IMPORTANT!!

@@ -52,8 +52,8 @@ namespace ArabicSupport
             }
             if (str.Contains(Environment.NewLine))
             {
-                string[] eter = new string[] { Environment.NewLine };
-                string[] lines = str.Split(eter, StringSplitOptions.None);
+                string[] separators = new string[] { Environment.NewLine };
+                string[] lines = str.Split(separators, StringSplitOptions.None);
                 if (lines.Length == 0)
                 {
                     return ArabicFixerTool.FixLine(str);
