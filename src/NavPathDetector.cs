@@ -60,7 +60,7 @@ public class NavPathDetector : MonoBehaviour
         NavNode computedOriginNode = null;
         NavNode computedDestinationNode = null;
 
-        var selectedNode = default(NavNode);
+        NavNode selectedNode = null;
         var clicks = clickData.Where(c => c.itemObject.GetComponent<NavPathDetector>() != null).FirstOrDefault();
         if (clicks != null && clicks.itemObject.GetInstanceID() == this.gameObject.GetInstanceID())
         {

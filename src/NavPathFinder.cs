@@ -123,7 +123,7 @@ public class NavPathFinder
             }
         }
 
-        if (navResult == null && node.GetInstanceID() != targetNode.GetInstanceID() && allowToFind && stack is not null &&
+        if (navResult == null && node.GetInstanceID() != targetNode.GetInstanceID() && allowToFind && stack != null &&
             stack.Count() > 0)
         {
             var tmpLastNode = stack.Last();
